@@ -1,4 +1,5 @@
 using UnityEngine;
+using Eldara.Game.Sprite;
 
 public class InputController : Singleton<InputController>
 {

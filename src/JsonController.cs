@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class JsonController : Singleton<JsonController>
 {
-    public void Init(System.Action LoadCallback)
+    public void Init(Action LoadCallback)
     {
         Singleton<JsonNetManager>.instance.LoadCallback = LoadCallback;
         Singleton<JsonNetManager>.instance.AddJson<LevelJsonData>();

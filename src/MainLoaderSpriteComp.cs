@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using CManager;
 using Eldara;
-using Eldara.Engine.Proxy;
 public class MainLoaderSpriteComp : SpriteComp
 {
     public const string EVENT_LOAD_CONTENT_OK = "EVENT_LOAD_CONTENT_OK";

@@ -43,6 +43,10 @@ public class MainUi : MonoBehaviour
 
 		UIEventListener.GetDrag(gameInfo.dianjiTuohuaiBtn.gameObject).onDrag = new UIEventListener.VoidDelegate1(OnGameDragBtn);
 		UIEventListener.GetDrag(gameInfo.dianjiTuohuaiBtn.gameObject).onEndDrag = new UIEventListener.VoidDelegate1(OnEndDragBtn);
+		UIEventListener.GetPointer(gameInfo.dianjiLeftBtn.gameObject).onDown = new UIEventListener.VoidDelegate1(OnGameDownBtn);
+		UIEventListener.GetPointer(gameInfo.dianjiLeftBtn.gameObject).onClick = new UIEventListener.VoidDelegate1(OnGameClickBtn);
+		UIEventListener.GetPointer(gameInfo.dianjiRightBtn.gameObject).onDown = new UIEventListener.VoidDelegate1(OnGameDownBtn);
+		UIEventListener.GetPointer(gameInfo.dianjiRightBtn.gameObject).onClick = new UIEventListener.VoidDelegate1(OnGameClickBtn);
 
 		UIEventListener.GetPointer(fuhuoInfo.mianfeiFuhuoBtn.gameObject).onClick = new UIEventListener.VoidDelegate1(OnFuhuoClickBtn);
 		UIEventListener.GetPointer(fuhuoInfo.chaopiaoFuhuoBtn.gameObject).onClick = new UIEventListener.VoidDelegate1(OnFuhuoClickBtn);
@@ -136,7 +140,7 @@ public class MainUi : MonoBehaviour
 		DrunkUpdate();
 
 		THero t = Singleton<SpritesManager3D>.instance.hero as THero;
-		if (t != null && !t.Fsm.IsCurrStateID (StateID.Die)) {
+		if (t != null && !t.Fsm.IsCurrStateID ((int)EStateTypeV3.DIE)) {
 			Singleton<GameDta>.instance.isDrinkState = true;
 			Tick.RemoveCallback (SetIsDrinkState);
 			Tick.AddCallback (SetIsDrinkState, 0.75f);
@@ -168,7 +172,7 @@ public class MainUi : MonoBehaviour
 		}
 		Vector3 worldPosi = (Vector3)paramter;
 		GameObject go = obj as GameObject;
-		GameUtils.SetLayer(go, (int)SplayerLayer.EUILAYER);
+		GameUtils.SetLayer(go, (int)SpriteLayerEnum.UI);
 		GameUtils.SetParent(go.transform, RootGo.transform);
 		go.transform.localScale = new Vector3(150, 150, 150);
 		//先把3D坐标转换成屏幕坐标

@@ -30,6 +30,14 @@ public abstract class Singleton<T>
         }
     }
 
+    public static T Instance
+    {
+        get
+        {
+            return instance;
+        }
+    }
+
     public virtual void Dispose()
     {
         _instance = default(T);

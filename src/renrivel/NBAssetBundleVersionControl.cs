@@ -218,7 +218,7 @@ namespace renrivel
                         Debug.Log("Find Out Hash Code Updated : " + config.name + " FROM : " + currentConfig.hash + " TO : " + config.hash);
                         // For a changed bundle the queue is chosen by the type stored locally,
                         // while a new bundle below uses the target's type.
-                        if (currentConfig.type == _AssetType.Asset)
+                        if (currentConfig.type == ASSET_BUNDLE_TYPE.Asset)
                         {
                             Debug.Log("Push AssetBundle : " + config.name + " Into Download Queue");
                             _AssetWaitingDownloadConfig.AddLast(config);
@@ -233,7 +233,7 @@ namespace renrivel
                 else
                 {
                     Debug.Log("Find New AssetBundle Be Added!" + config.name);
-                    if (config.type == _AssetType.Asset)
+                    if (config.type == ASSET_BUNDLE_TYPE.Asset)
                     {
                         Debug.Log("Push AssetBundle : " + config.name + " Into Download Queue");
                         _AssetWaitingDownloadConfig.AddLast(config);

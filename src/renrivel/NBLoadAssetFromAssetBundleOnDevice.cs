@@ -112,6 +112,10 @@ namespace renrivel
 		{
 			return Request != null && Request.isDone;
 		}
+		public override T GetAsset<T>()
+		{
+			return IsDone() ? Request.asset as T : null;
+		}
 		public override void Load()
 		{
 			

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Eldara;
-using Eldara.Engine.Proxy;
 
 namespace Eldara.Engine.Comp
 {

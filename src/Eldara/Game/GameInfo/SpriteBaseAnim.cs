@@ -1,7 +1,6 @@
 using UnityEngine;
 using Eldara;
 using System;
-using Eldara.Game.CacheObject;
 using Eldara.Game.Sprite;
 
 namespace Eldara.Game.GameInfo

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Eldara.Engine.Proxy;
 using UnityEngine;
-using Eldara.Game.CacheObject;
 namespace Eldara.Game.Sprite
 {
 

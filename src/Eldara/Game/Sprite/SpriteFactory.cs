@@ -3,7 +3,6 @@ using System;
 using Eldara;
 using Eldara.Engine.Comp;
 using Eldara.Game.Sprite;
-using Eldara.Game.Sprite.Comp;
 using Eldara.Game.State;
 using Object = System.Object;
 

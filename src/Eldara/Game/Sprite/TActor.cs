@@ -170,7 +170,7 @@ namespace Eldara.Game.Sprite
         public virtual void Die( bool isStopLast=false,bool forceDieAnim=false)
         {
 
-            if (!this.ceshi.isDie)
+            if (!ceshi.isDie)
             {
                 return;
             }
@@ -181,7 +181,7 @@ namespace Eldara.Game.Sprite
             
             param.Init(isStopLast, forceDieAnim);
 
-            this.Fsm.SwitchState(FSM3D.StateType.Die, param);
+            this.Fsm.SwitchState((int)EStateTypeV3.DIE, param);
 
             if (this.isHero)
             {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using EldaRa;
-using Eldara.Game.Sprite.Comp;
 
 namespace Eldara.Game.Sprite
 {

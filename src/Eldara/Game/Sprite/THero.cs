@@ -33,7 +33,7 @@ namespace Eldara.Game.Sprite
             base.Stand(force);
             if (this.Fsm != null)
             {
-                this.Fsm.SwitchState(FSM3D.StateType.Stand);
+                this.Fsm.SwitchState((int)EStateTypeV3.STAND);
             }
         }
 

@@ -3,7 +3,6 @@ using System;
 using Eldara.Game.State;
 using Eldara.Game.GameInfo;
 using Eldara.Engine.Comp;
-using ZLib;
 
 namespace Eldara.Game.Sprite
 {
@@ -42,7 +41,7 @@ namespace Eldara.Game.Sprite
             base.Stand(force);
             if (Fsm != null)
             {
-                Fsm.SwitchState(FsmStateID.State_Stand);
+                Fsm.SwitchState((int)EStateTypeV3.STAND);
             }
         }
 
@@ -67,7 +66,7 @@ namespace Eldara.Game.Sprite
         /// <param name="targetPos"></param>
         public void OnDirectionMove(Vector3 move, Vector3 startPos, Vector3 targetPos)
         {
-            if (Fsm.IsCurrStateID(FsmStateID.State_Move_To_Dir))
+            if (Fsm.IsCurrStateID((int)EStateTypeV3.MOVE))
             {
                 MoveToDirState mts = Fsm.GetCurrState() as MoveToDirState;
                 mts.OnResetEnter(move, startPos, targetPos);
@@ -76,7 +75,7 @@ namespace Eldara.Game.Sprite
             {
                 MoveToDirState.EnterParams moveToDirStateEnter = GameUtils.OnGetIdleObject<MoveToDirState.EnterParams>();
                 moveToDirStateEnter.Init(move, startPos, targetPos);
-                Fsm.SwitchState(FsmStateID.State_Move_To_Dir, moveToDirStateEnter);
+                Fsm.SwitchState((int)EStateTypeV3.MOVE, moveToDirStateEnter);
             }
         }
 
@@ -172,7 +171,7 @@ namespace Eldara.Game.Sprite
 
         public void UpdateMoveAnim()
         {
-            UpdateBaseAnim(SpriteAnimBlendTreeKey.Key_Run);
+            UpdateBaseAnim(GameConfig.LAND_MOVE);
         }
 
         public void UpdateBaseAnim(int _blendtreeKey = 0, bool isForce = false, bool isForceSet = false)
