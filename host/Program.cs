@@ -137,6 +137,8 @@ public static class Program
             return counter.gameObject.AddComponent<DOTweenAnimation>();
         }
         GameObject go = Create(field.Name, parent);
+        // A text object held as a GameObject (the tutorial tip's text) still carries its Text.
+        if (type == typeof(GameObject) && field.Name.EndsWith("Text")) go.AddComponent<Text>();
         if (type == typeof(GameObject)) return go;
         if (type == typeof(RectTransform)) return go.transform;
         Component component = go.AddComponent(type);

@@ -150,7 +150,8 @@ public class SpacialComp3D : SpriteComp
             rotV3.Set(rotX, _rotY, 0);
             cachedTrm.eulerAngles = rotV3;
 
-            EventCenter.Broadcast(EGameEvent.eGameEvent_HeroMove, cachedTrm.position);
+            if (((Eldara.Game.Sprite.TBaseSprite3D)master).isHero)
+                EventCenter.Broadcast(EGameEvent.eGameEvent_HeroMove, cachedTrm.position);
             isDirty = false;
         }
     }

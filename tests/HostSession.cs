@@ -99,16 +99,30 @@ namespace Tests
             do
             {
                 line = process.StandardOutput.ReadLine();
-                if (line == null) throw new Exception("the host stopped:\n" + Log);
+                if (line == null) throw new Exception("the host stopped");
                 lines.Add(line);
             }
             while (!line.StartsWith("hero:"));
             return new Screen(lines);
         }
 
+        /// <summary>
+        /// Everything logged so far. The host names an unknown command on its standard error, so
+        /// once a marker sent now has come back, every earlier line has too.
+        /// </summary>
         public string Log
         {
-            get { lock (log) return log.ToString(); }
+            get
+            {
+                string marker = "sync-" + Guid.NewGuid().ToString("N");
+                Send(marker);
+                for (int i = 0; i < 500; i++)
+                {
+                    lock (log) if (log.ToString().Contains(marker)) return log.ToString();
+                    System.Threading.Thread.Sleep(10);
+                }
+                lock (log) return log.ToString();
+            }
         }
 
         /// <summary>The saved value of an int pref, as the game keeps it.</summary>
@@ -127,7 +141,7 @@ namespace Tests
                 Screen screen = Show();
                 if (screen.Has("startBtn") && !screen.Has("loadingImage")) return screen;
             }
-            throw new Exception("no start panel:\n" + Log);
+            throw new Exception("no start panel");
         }
 
         /// <summary>
@@ -143,7 +157,7 @@ namespace Tests
                 float rate = (screen.Tilt - lastTilt) / 0.1f;
                 lastTilt = screen.Tilt;
                 // The game pushes with deltaX / 180 of its full force; a drag to the right lowers deltaX.
-                float target = Math.Clamp((screen.Tilt - want) * 900 + rate * 250, -180, 180);
+                float target = Math.Clamp((screen.Tilt - want) * 600 + rate * 300, -180, 180);
                 Send("drag dianjiTuohuaiBtn " + (deltaX - target).ToString(CultureInfo.InvariantCulture));
                 deltaX = target;
                 Wait(0.1f);

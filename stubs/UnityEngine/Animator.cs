@@ -29,11 +29,9 @@ namespace UnityEngine
     public struct AnimatorClipInfo
     {
         public AnimationClip clip;
-        public float weight;
     }
 
-    public class RuntimeAnimatorController : Object
-{ }
+    public class RuntimeAnimatorController : Object { }
 
     public abstract class StateMachineBehaviour : ScriptableObject { }
 

@@ -52,13 +52,6 @@ namespace UnityEngine
             EngineLoop.RefreshActivation(this);
         }
 
-        internal void MarkAsset()
-        {
-            var all = new List<GameObject>();
-            Collect(all);
-            foreach (GameObject g in all) g.isAsset = true;
-        }
-
         internal void Collect(List<GameObject> into)
         {
             into.Add(this);

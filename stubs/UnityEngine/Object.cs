@@ -55,8 +55,7 @@ namespace UnityEngine
         }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
-            T clone = (T)Cloner.Clone(original, parent, worldPositionStays);
-            return clone;
+            return (T)Cloner.Clone(original, parent, worldPositionStays);
         }
     }
 
@@ -123,35 +122,34 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsNotSerialized || f.IsInitOnly) continue;
-                    object v = f.GetValue(src);
-                    if (TryCopyValue(v, f.FieldType, map, out object copy)) f.SetValue(dst, copy);
+                    if (TryCopyValue(f.GetValue(src), map, out object copy)) f.SetValue(dst, copy);
                 }
             }
         }
 
         // false: leave the destination's own value (a kind of value Unity would not copy either).
-        static bool TryCopyValue(object v, Type declared, Dictionary<object, object> map, out object result)
+        static bool TryCopyValue(object v, Dictionary<object, object> map, out object result)
         {
             result = v;
             if (v == null) return true;
+            if (map.TryGetValue(v, out object mapped)) { result = mapped; return true; }
             Type t = v.GetType();
-            if (v is Object o) { if (map.TryGetValue(o, out object m)) result = m; return true; }
+            if (v is Object) return true;
             if (t.IsValueType || v is string) return true;
             if (v is Delegate) return false;
             if (v is Array arr)
             {
                 var copy = Array.CreateInstance(t.GetElementType(), arr.Length);
                 for (int i = 0; i < arr.Length; i++)
-                    if (TryCopyValue(arr.GetValue(i), t.GetElementType(), map, out object e)) copy.SetValue(e, i);
+                    if (TryCopyValue(arr.GetValue(i), map, out object e)) copy.SetValue(e, i);
                 result = copy;
                 return true;
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var list = (IList)Activator.CreateInstance(t);
-                Type et = t.GetGenericArguments()[0];
                 foreach (object item in (IList)v)
-                    list.Add(TryCopyValue(item, et, map, out object e) ? e : null);
+                    list.Add(TryCopyValue(item, map, out object e) ? e : null);
                 result = list;
                 return true;
             }
@@ -169,12 +167,7 @@ namespace UnityEngine
             object dst = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
                 ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
             map[src] = dst;
-            for (; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
-                    if (TryCopyValue(f.GetValue(src), f.FieldType, map, out object copy)) f.SetValue(dst, copy);
-                }
+            CopyFields(src, dst, map);
             return dst;
         }
     }

@@ -55,10 +55,10 @@ namespace UnityEngine
                 }
         }
 
-        // To every MonoBehaviour on `to`'s GameObject (unless that object is gone).
+        // To every MonoBehaviour on `to`'s GameObject, unless that object is gone or inactive.
         static void Send(Collider to, Collider other, string message)
         {
-            if (to.gameObject.destroyed) return;
+            if (!to.gameObject.activeInHierarchy) return;
             foreach (Component c in to.gameObject.components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed) EngineLoop.CallMessage(mb, message, other, true);
         }

@@ -7,7 +7,11 @@ namespace UnityEngine
     public sealed class LocalUser
     {
         public bool authenticated { get { return false; } }
-        public void Authenticate(Action<bool> callback) { callback?.Invoke(false); }
+        public void Authenticate(Action<bool> callback)
+        {
+            Debug.Log("Social: sign-in refused (no social platform in the stand-in)");
+            callback?.Invoke(false);
+        }
     }
 
     public sealed class SocialPlatform

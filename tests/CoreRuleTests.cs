@@ -1,0 +1,179 @@
+// The rules the jobs rest on, through the game's own code in this process: the frame clock, events,
+// sprite ids, tables, script pools and the queue that spreads work over frames; and SceneRandom (G16).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CustomUnity;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("game")]
+    public class CoreRuleTests
+    {
+        static void Frame(float seconds = 0.11f)
+        {
+            EngineLoop.Step(seconds);
+            Tick.Update();
+        }
+
+        [Fact]
+        public void Tick_KeepsOneRegistrationAndRunsCallbacksOnTime()
+        {
+            int updates = 0, once = 0, repeats = 0, delayed = 0;
+            var args = new List<string>();
+            Action update = () => updates++;
+            Action onceFun = () => once++;
+            Action repeat = () => repeats++;
+            Action delay = () => delayed++;
+            Tick.AddUpdate(update);
+            Tick.AddUpdate(update);
+            Tick.AddCallback(onceFun, 0.25f);
+            Tick.AddCallback(repeat, 0.1f, 0, true);
+            Tick.AddCallback<string>(a => args.Add(a), "hello", 0.15f);
+            Tick.AddDelayCallback(delay, 0.1f, true);
+            Tick.AddDelayCallback(delay, 0.25f, true);
+            Frame();
+            Assert.Equal(1, updates);
+            Assert.Equal(0, once);
+            Frame();
+            Frame();
+            Assert.Equal(3, updates);
+            Assert.Equal(1, once);
+            Assert.Equal(new[] { "hello" }, args);
+            Assert.Equal(1, delayed);
+            Tick.RemoveCallback(repeat);
+            Tick.RemoveUpdate(update);
+            int repeatsSoFar = repeats;
+            Frame();
+            Frame();
+            Assert.Equal(3, repeatsSoFar);
+            Assert.Equal(3, repeats);
+            Assert.Equal(3, updates);
+            Assert.Equal(1, once);
+            Assert.Equal(1, delayed);
+        }
+
+        [Fact]
+        public void EventCenter_BroadcastsToEveryListenerAndNobody()
+        {
+            var got = new List<string>();
+            EventCenter.AddListener<string>(EGameEvent.eeGameEvent_SDK_GET_ACHV, a => got.Add("first " + a));
+            EventCenter.AddListener<string>(EGameEvent.eeGameEvent_SDK_GET_ACHV, a => got.Add("second " + a));
+            EventCenter.Broadcast<string>(EGameEvent.eeGameEvent_SDK_GET_ACHV, "x");
+            Assert.Equal(new[] { "first x", "second x" }, got);
+            EventCenter.Broadcast<string, long>(EGameEvent.eeGameEvent_SDK_REPORT_SCORE, "LEADERBOARD_ID", 12);
+            EventCenter.Broadcast(EGameEvent.eGameEvent_None);
+        }
+
+        [Fact]
+        public void GameDta_GivesANewSpriteIdOnEveryRead()
+        {
+            ulong first = GameDta.Instance.spriteId;
+            Assert.Equal(first + 1, GameDta.Instance.spriteId);
+            Assert.Equal(first + 2, GameDta.Instance.spriteId);
+        }
+
+        [Fact]
+        public void JsonNetManager_ReadsItsFormatAndCallsBackOnceAllTablesAreIn()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "tables-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "Config"));
+            File.WriteAllText(Path.Combine(root, "Config", "ItemJsonData.txt"),
+                "[\r\n{\"id\":\"1\",\"Distance\":10},\r\n{\"id\":\"2\",\"Distance\":12},\r\n{\"id\":\"1\",\"Distance\":99},\r\n]\r\n");
+            File.WriteAllText(Path.Combine(root, "Config", "GroupJsonData.txt"),
+                "[\n{\"id\":\"7\",\"ItemID_Weight\":\"1_1\"},\n]\n");
+            string oldRoot = UnityEngine.Resources.RootPath;
+            try
+            {
+                UnityEngine.Resources.RootPath = root;
+                MonoBehaviourSingleton<CoroutineManager>.GetSingleton();
+                JsonNetManager.Instance.Dispose();
+                int called = 0;
+                JsonNetManager.Instance.LoadCallback = () => called++;
+                JsonNetManager.Instance.AddJson<ItemJsonData>();
+                JsonNetManager.Instance.AddJson<GroupJsonData>();
+                Assert.Equal(0, called);
+                for (int i = 0; i < 5; i++) Frame();
+                Assert.Equal(1, called);
+                Assert.Equal(2, JsonNetManager.Instance.GetJsonAllList<ItemJsonData>().Count);
+                Assert.Equal(10, JsonNetManager.Instance.GetJson<ItemJsonData>(1).Distance);
+                Assert.Equal(12, JsonNetManager.Instance.GetJson<ItemJsonData>("2").Distance);
+                Assert.Equal("1_1", JsonNetManager.Instance.GetJson<GroupJsonData>(7).ItemID_Weight);
+                Assert.Null(JsonNetManager.Instance.GetJson<GroupJsonData>(8));
+            }
+            finally
+            {
+                UnityEngine.Resources.RootPath = oldRoot;
+                JsonNetManager.Instance.Dispose();
+                Directory.Delete(root, true);
+            }
+        }
+
+        class Pooled : BaseScriptPool
+        {
+            public int value;
+            public override bool Init(object[] objs)
+            {
+                value = objs != null && objs.Length > 0 ? (int)objs[0] : 1;
+                return value >= 0;
+            }
+            public override void Clear() { value = 0; }
+        }
+
+        [Fact]
+        public void ScriptPool_ReusesRecoveredObjectsAndTheSweepDropsLongIdleOnes()
+        {
+            Pooled a = ScriptPool<Pooled>.GetIdleObject(5);
+            Assert.Equal(5, a.value);
+            Assert.Null(ScriptPool<Pooled>.GetIdleObject(-1));
+            ScriptPool<Pooled>.RecoveryObject(a);
+            ScriptPool<Pooled>.RecoveryObject(a);
+            ScriptPool<Pooled>.RecoveryObject(new Pooled());
+            Assert.True(a.IsIdle);
+            Assert.Equal(0, a.value);
+            Pooled b = ScriptPool<Pooled>.GetIdleObject(6);
+            Assert.Same(a, b);
+            Assert.NotSame(a, ScriptPool<Pooled>.GetIdleObject(7));
+
+            ScriptPool<Pooled>.RecoveryObject(b);
+            PoolData.Instance.CheckRecoveryScript();
+            Assert.Same(b, ScriptPool<Pooled>.GetIdleObject(8));
+            ScriptPool<Pooled>.RecoveryObject(b);
+            b.idleStartTime = DateTime.Now.AddSeconds(-250);
+            PoolData.Instance.CheckRecoveryScript();
+            Assert.NotSame(b, ScriptPool<Pooled>.GetIdleObject(9));
+        }
+
+        [Fact]
+        public void QueueAction_SpreadsQueuedArgumentsOverFrames()
+        {
+            var got = new List<int>();
+            Action<int> fun = got.Add;
+            QueueAction.AddCallback(fun, 1, 0);
+            QueueAction.AddCallback(fun, 2, 0);
+            QueueAction.AddCallback(fun, 3, 0);
+            Frame();
+            Assert.Equal(new[] { 1 }, got);
+            Frame();
+            Frame();
+            Frame();
+            Assert.Equal(new[] { 1, 2, 3 }, got);
+        }
+
+        [Fact]
+        public void G16_SceneRandomKeepsOneListedChildActive()
+        {
+            var prefab = UnityEngine.Resources.Load<GameObject>("Scene/Prefabs_scene/scenebig_0425_02");
+            GameObject segment = UnityEngine.Object.Instantiate(prefab);
+            EngineLoop.Step(0.1f);
+            var list = segment.GetComponent<SceneRandom>().list;
+            Assert.Equal(3, list.Count);
+            Assert.All(list, go => Assert.Same(segment.transform, go.transform.parent));
+            Assert.Single(list, go => go.activeSelf);
+            UnityEngine.Object.Destroy(segment);
+        }
+    }
+}
