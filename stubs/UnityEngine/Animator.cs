@@ -76,7 +76,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { Set(name, AnimatorControllerParameterType.Bool, value); }
         public bool GetBool(string name) { return Get<bool>(name); }
         public void SetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, true); }
-        public void ResetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, false); }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
@@ -101,7 +100,6 @@ namespace UnityEngine
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
 
         public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
-        public float GetLayerWeight(int layerIndex) { return layerWeights.TryGetValue(layerIndex, out float w) ? w : layerIndex == 0 ? 1f : 0f; }
 
         // Nothing to evaluate.
         public void Update(float deltaTime) { }

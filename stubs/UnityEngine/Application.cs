@@ -69,6 +69,5 @@ namespace UnityEngine
             }
         }
 
-        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool mute { get; set; }
         public bool isPlaying { get { return playing && !paused && isActiveAndEnabled; } }
 
         public void Play() { playing = clip != null; paused = false; }
@@ -22,6 +20,5 @@ namespace UnityEngine
         public void Pause() { paused = true; }
         public void UnPause() { paused = false; }
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Component, Behaviour, MonoBehaviour and ScriptableObject.
 // MonoBehaviour messages (Awake, Start, Update ...) are found by reflection and called by EngineLoop;
-// coroutines and Invoke are run by EngineLoop too. No serialization, no editor callbacks.
+// coroutines are run by EngineLoop too. No serialization, no editor callbacks.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -51,16 +51,9 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine); }
 
-        public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutines(this, c => c == routine); }
-        public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, c => c.routine == routine); }
-        public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, c => true); }
 
         // Calls the named method (public or not) after `time` seconds of game time.
-        public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time); }
-        public void CancelInvoke() { EngineLoop.invokes.RemoveAll(i => i.target == this); }
-        public void CancelInvoke(string methodName) { EngineLoop.invokes.RemoveAll(i => i.target == this && i.method == methodName); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object

@@ -9,14 +9,6 @@ namespace UnityEngine
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
@@ -24,7 +16,6 @@ namespace UnityEngine
         internal object waitingOn;      // what the last yield returned
         internal int yieldFrame;        // Time.frameCount when it yielded
         internal int yieldSerial;       // the coroutine pass it yielded in (or after)
-        internal float resumeTime;      // for WaitForSeconds
         internal Coroutine waiter;      // a coroutine that yielded this one
         internal bool done;
 
@@ -36,7 +27,6 @@ namespace UnityEngine
         public virtual bool isDone { get; protected set; }
         public virtual float progress { get; protected set; }
         public virtual bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
 
         internal void SetDone() { isDone = true; progress = 1f; }
     }

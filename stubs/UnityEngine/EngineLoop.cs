@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the frame loop, driven from outside (the host, tests) with Step(deltaTime).
 // Unity has no such class; it plays the player loop's part: time, physics, Start/Update/LateUpdate,
-// coroutines, Invoke, activation messages (Awake, OnEnable, OnDisable) and end-of-frame destruction.
+// coroutines, activation messages (Awake, OnEnable, OnDisable) and end-of-frame destruction.
 // Exceptions thrown by game code are logged (as Unity does) and counted, not rethrown.
 using System;
 using System.Collections;
@@ -13,26 +13,18 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        internal static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(Object obj, float time)> pendingDestroy = new List<(Object, float)>();
         static int serial;  // counts coroutine passes, so that a yield waits for a later pass
 
-        enum Phase { Fixed, Update, EndOfFrame }
-
-        internal sealed class Invocation
-        {
-            public MonoBehaviour target;
-            public string method;
-            public float time;
-        }
+        enum Phase { Fixed, Update }
 
         // Exceptions thrown by game code inside the loop (logged to standard error as they happen).
         public static int ErrorCount { get; private set; }
         public static Exception LastError { get; private set; }
 
-        // One frame: time, physics, WaitForFixedUpdate coroutines, Start, Update, Invoke, coroutines,
-        // LateUpdate, WaitForEndOfFrame coroutines, then the destruction of what was destroyed this frame.
+        // One frame: time, physics, WaitForFixedUpdate coroutines, Start, Update, coroutines, LateUpdate,
+        // then the destruction of what was destroyed this frame.
         public static void Step(float deltaTime)
         {
             Time.Advance(deltaTime);
@@ -42,11 +34,9 @@ namespace UnityEngine
                 if (!mb.started && Runs(mb)) { mb.started = true; CallMessage(mb, "Start", null, false); }
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.started && Runs(mb)) CallMessage(mb, "Update", null, false);
-            RunInvokes();
             RunCoroutines(Phase.Update);
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.started && Runs(mb)) CallMessage(mb, "LateUpdate", null, false);
-            RunCoroutines(Phase.EndOfFrame);
             RunDestroys();
         }
 
@@ -125,24 +115,6 @@ namespace UnityEngine
             Debug.LogException(e);
         }
 
-        // ---- Invoke ----
-
-        internal static void AddInvoke(MonoBehaviour target, string method, float delay)
-        {
-            invokes.Add(new Invocation { target = target, method = method, time = Time.time + delay });
-        }
-
-        static void RunInvokes()
-        {
-            foreach (Invocation i in invokes.ToArray())
-            {
-                if (i.target.destroyed) { invokes.Remove(i); continue; }
-                if (Time.time < i.time) continue;
-                invokes.Remove(i);
-                CallMessage(i.target, i.method, null, false);
-            }
-        }
-
         // ---- coroutines ----
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -157,12 +129,6 @@ namespace UnityEngine
             coroutines.Add(c);
             Advance(c);
             return c;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which)
-        {
-            foreach (Coroutine c in coroutines)
-                if (c.owner == owner && !c.done && which(c)) c.done = true;
         }
 
         // Runs the coroutine up to its next yield and records what it waits for.
@@ -182,7 +148,6 @@ namespace UnityEngine
             c.waitingOn = y;
             c.yieldFrame = Time.frameCount;
             c.yieldSerial = serial;
-            if (y is WaitForSeconds w) c.resumeTime = Time.time + w.seconds;
             if (y is Coroutine child && !child.done) child.waiter = c;
         }
 
@@ -204,8 +169,6 @@ namespace UnityEngine
             switch (c.waitingOn)
             {
                 case WaitForFixedUpdate _: return phase == Phase.Fixed && later;
-                case WaitForEndOfFrame _: return phase == Phase.EndOfFrame && later;
-                case WaitForSeconds _: return phase == Phase.Update && nextFrame && Time.time >= c.resumeTime;
                 case AsyncOperation op: return phase == Phase.Update && nextFrame && op.isDone;
                 case Coroutine child: return phase == Phase.Update && nextFrame && child.done;
                 default: return phase == Phase.Update && nextFrame;

@@ -41,22 +41,12 @@ namespace UnityEngine
         {
             if (!IsNull(obj)) EngineLoop.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineLoop.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
         // Marker only: there is a single scene and nothing is unloaded.
         public static void DontDestroyOnLoad(Object target) { }
 
         public static Object Instantiate(Object original) { return Cloner.Clone(original); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return Instantiate(original, parent, false);
-        }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, worldPositionStays);
-        }
     }
 
     // Deep copy of GameObject trees for Instantiate. Component fields are copied member-wise; references to
@@ -64,7 +54,7 @@ namespace UnityEngine
     // classes); collections of other kinds (dictionaries, delegates ...) keep the clone's own initial value.
     static class Cloner
     {
-        public static Object Clone(Object original, Transform parent = null, bool worldPositionStays = true)
+        public static Object Clone(Object original)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -79,7 +69,6 @@ namespace UnityEngine
             GameObject root = CopyTree(srcGo, map, pairs);
             root.name = srcGo.name + "(Clone)";
             foreach (var (src, dst) in pairs) CopyFields(src, dst, map);
-            if (parent != null) root.transform.SetParent(parent, worldPositionStays);
             root.MakeLive();
             return original is GameObject ? root : (Object)map[original];
         }
@@ -96,7 +85,6 @@ namespace UnityEngine
             dt.localPosition = st.localPosition;
             dt.localRotation = st.localRotation;
             dt.localScale = st.localScale;
-            if (st is RectTransform sr) ((RectTransform)dt).sizeDelta = sr.sizeDelta;
             foreach (Component c in src.components)
             {
                 if (c is Transform) continue;

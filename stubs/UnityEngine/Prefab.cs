@@ -95,14 +95,13 @@ namespace UnityEngine
             if (t == typeof(bool)) return v.GetBoolean();
             if (t.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString(), true) : Enum.ToObject(t, v.GetInt64());
             if (t.IsPrimitive) return System.Convert.ChangeType(v.GetDouble(), t, CultureInfo.InvariantCulture);
-            if (t == typeof(Vector3) || t == typeof(Vector2) || t == typeof(Quaternion) || t == typeof(Color))
+            if (t == typeof(Vector3) || t == typeof(Vector2) || t == typeof(Quaternion))
             {
                 var a = new List<float>();
                 foreach (JsonElement x in v.EnumerateArray()) a.Add(x.GetSingle());
                 while (a.Count < 3) a.Add(0f);
                 if (t == typeof(Vector2)) return new Vector2(a[0], a[1]);
                 if (t == typeof(Vector3)) return new Vector3(a[0], a[1], a[2]);
-                if (t == typeof(Color)) return new Color(a[0], a[1], a[2], a.Count > 3 ? a[3] : 1f);
                 return a.Count > 3 ? new Quaternion(a[0], a[1], a[2], a[3]) : Quaternion.Euler(a[0], a[1], a[2]);
             }
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))

@@ -9,7 +9,6 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer { }
 
     public class LODGroup : Component
     {

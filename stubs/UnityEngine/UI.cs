@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UI components (UnityEngine.UI): plain state holders. Graphic has a colour,
+// Stand-in for the Unity engine's UI components (UnityEngine.UI): plain state holders. Graphic marks a drawn part,
 // Image a clamped fillAmount and a sprite, Text a string, Selectable an interactable flag and a target graphic,
 // Slider a value clamped to minValue..maxValue. Nothing is laid out, drawn or hit-tested; no events are raised.
 namespace UnityEngine
@@ -13,7 +13,6 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : Behaviour
     {
-        public Color color = Color.white;
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -36,7 +35,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Selectable : Behaviour
