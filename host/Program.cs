@@ -151,7 +151,7 @@ public static class Program
 
     static void Send<T>(string name, float dx, Action<T, PointerEventData> send) where T : class
     {
-        Transform target = Find(uiRoot.transform, name);
+        Transform target = GameUtils.FindChildByName(uiRoot.transform, name);
         if (target == null || !target.gameObject.activeInHierarchy)
         {
             Console.Error.WriteLine(name + " is not on screen");
@@ -163,17 +163,6 @@ public static class Program
         {
             send(handler, eventData);
         }
-    }
-
-    static Transform Find(Transform parent, string name)
-    {
-        foreach (Transform child in parent)
-        {
-            if (child.name == name) return child;
-            Transform found = Find(child, name);
-            if (found != null) return found;
-        }
-        return null;
     }
 
     static void Show()

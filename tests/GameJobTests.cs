@@ -323,7 +323,7 @@ namespace Tests
             }, 70);
             Assert.Equal(1, s.Pref("xinshouYindao"));
             Assert.True(drunkTip);
-            string table = File.ReadAllText(Path.Combine(TestPaths.Resources, "Config", "LanguageJsonData.txt"));
+            string table = File.ReadAllText(Path.Combine(UnityEngine.Resources.RootPath, "Config", "LanguageJsonData.txt"));
             Assert.Equal(4, texts.Count);
             Assert.All(texts, t => Assert.Contains("\"" + t + "\"", table));
         }
