@@ -164,6 +164,72 @@ namespace Tests
         }
 
         [Fact]
+        public void LoadRecords_CarryTheirCallbackAndClearOnRecovery()
+        {
+            var got = new List<string>();
+            ResHelper.OnResNodeLoadOver node = (path, obj, p) => got.Add(path + " " + p);
+            ResHelper.OnResObjectsLoadOver all = (path, objs, p) => got.Add(path + " all " + objs.Length);
+            ResLoadInfo one = ScriptPool<ResLoadInfo>.GetIdleObject("a/b", node, 7, "b", false);
+            ResLoadInfo many = ScriptPool<ResLoadInfo>.GetIdleObject("c", all, 8, "c", true);
+            Assert.Null(ScriptPool<ResLoadInfo>.GetIdleObject("d", node, 9, "d"));
+            Assert.True(one.IsCallBack(node) && many.IsCallBack(all));
+            Assert.Null(many.LoadOver);
+            many.SetObjs(new UnityEngine.Object[2]);
+            one.CallBack();
+            many.CallBack();
+            Assert.Equal(new[] { "a/b 7", "c all 2" }, got);
+            one.RecoveryScriptPool();
+            Assert.True(one.ResName == null && one.LoadOver == null);
+
+            ResHelper.OnObjectLoadOver objectOver = (path, obj, p) => got.Add(path + " " + obj + " " + p);
+            ResObjectLoadInfo plain = ScriptPool<ResObjectLoadInfo>.GetIdleObject("e", objectOver, 1, "e");
+            ResObjectLoadInfo packed = ScriptPool<ResObjectLoadInfo>.GetIdleObject("f", objectOver, 2, "f", true);
+            Assert.Null(ScriptPool<ResObjectLoadInfo>.GetIdleObject("g", objectOver, 3));
+            Assert.True(!plain.IsCompress && packed.IsCompress);
+            plain.SetObj("text");
+            plain.CallBack();
+            Assert.Equal("e text 1", got.Last());
+
+            var ev = new CEvent(EGameEvent.eeGameEvent_HeroDie);
+            ev.AddParam("hero", 1);
+            ev.AddParam("hero", 2);
+            Assert.Equal(2, ev.GetParam("hero"));
+            Assert.Null(ev.GetParam("dog"));
+            Assert.Equal(1, ev.GetParamCount());
+        }
+
+        [Fact]
+        public void SpritesManager3D_FindsSpritesByDistanceTypeAndPredicate()
+        {
+            var mgr = SpritesManager3D.Instance;
+            Assert.NotNull(GameInstance.Instance.HideRootContainer);
+            Eldara.Game.Sprite.TPlayer Sprite(ulong id, SpriteType type, Vector3 pos)
+            {
+                var sprite = mgr.CreateSprite<Eldara.Game.Sprite.TPlayer>(id, (int)type, type.ToString(), 0);
+                sprite.Data = ScriptPool<SpriteData>.GetIdleObject();
+                sprite.spacial.worldPosi = pos;
+                return sprite;
+            }
+            var cone = Sprite(9001, SpriteType.luzhang, new Vector3(0, 0, 0));
+            var cash = Sprite(9002, SpriteType.chaopiao, new Vector3(3, 0, 0.5f));
+            var far = Sprite(9003, SpriteType.chaopiao, new Vector3(5, 0, 10));
+            Frame();
+            Assert.Same(cash, mgr.CreateSprite<Eldara.Game.Sprite.TPlayer>(9002, (int)SpriteType.chaopiao, "again", 0));
+            Assert.Equal(new object[] { cone, cash }, mgr.GetSpritesInDistance(cone, 4).OrderBy(s => s.tID));
+            Assert.Equal(new object[] { cash }, mgr.GetSpritesInDistance(cone, 4, (int)SpriteType.chaopiao));
+            Assert.Equal(new object[] { cone, cash }, mgr.GetSpritesInDistanceZ(cone, 1).OrderBy(s => s.tID));
+            Assert.Same(cash, mgr.GetNearestSprite(cone));
+            Assert.Same(far, mgr.GetNearestSprite(cash, (int)SpriteType.chaopiao));
+            Assert.Same(far, mgr.Find(s => s.tID == 9003));
+            Assert.Equal(2, mgr.FindSprites(s => s.tType == (int)SpriteType.chaopiao).Count);
+            foreach (ulong id in new ulong[] { 9001, 9002, 9003 }) mgr.DestroySprite(id);
+            Assert.Same(cash, mgr.GetSprite(9002));
+            Tick.LateUpdate();
+            Assert.Null(mgr.GetSprite(9002));
+            Assert.Null(mgr.GetSprite(9001, (int)SpriteType.luzhang));
+        }
+
+        [Fact]
         public void G16_SceneRandomKeepsOneListedChildActive()
         {
             var prefab = UnityEngine.Resources.Load<GameObject>("Scene/Prefabs_scene/scenebig_0425_02");
