@@ -337,7 +337,7 @@ public class MainUi : MonoBehaviour
 		fuhuoInfo.daojishiAs.Play();
 
 		int totalchaopiao = GameUtils.GetPlayerPrefsInt("chaopiao");
-		if (totalchaopiao > yuan)
+		if (totalchaopiao >= yuan)
 		{
 			fuhuoInfo.chaopiaoFuhuoBtn.interactable = true;
 		}
@@ -517,7 +517,7 @@ public class MainUi : MonoBehaviour
 			LevelJsonData levelJsonData = Singleton<JsonNetManager>.instance.GetJson<LevelJsonData>(moneydengji.ToString());
 			int totalchaopiao = GameUtils.GetPlayerPrefsInt("chaopiao");
 			int yuan = (int)(Singleton<JsonNetManager>.instance.GetJson<ConfigConstJsonData>(ConfigConstKey.ResurrectionMoney.Trim()).Value * levelJsonData.MoneyUp) / 100 * 100;
-			if (totalchaopiao > yuan)
+			if (totalchaopiao >= yuan)
 			{
 				GameUtils.SetPlayerPrefsInt("chaopiao", totalchaopiao - yuan);
 				FuhuoBtn();
@@ -577,7 +577,7 @@ public class MainUi : MonoBehaviour
 			{
 				List<LevelJsonData> list = Singleton<JsonNetManager>.instance.GetJsonAllList<LevelJsonData>();
 				int dangqianchaopiao = GameUtils.GetPlayerPrefsInt("chaopiao");
-				if (dangqianchaopiao > levelJsonData.DrunkCost && dengji < list.Count)
+				if (dangqianchaopiao >= levelJsonData.DrunkCost && dengji < list.Count)
 				{
 					GameUtils.SetPlayerPrefsInt("chaopiao", dangqianchaopiao - (int)levelJsonData.DrunkCost);
 					GameUtils.SetPlayerPrefsInt("zuijiuduDengji", dengji + 1);
@@ -608,7 +608,7 @@ public class MainUi : MonoBehaviour
 			{
 				List<LevelJsonData> list = Singleton<JsonNetManager>.instance.GetJsonAllList<LevelJsonData>();
 				int dangqianchaopiao = GameUtils.GetPlayerPrefsInt("chaopiao");
-				if (dangqianchaopiao > levelJsonData.MoneyCost && dengji < list.Count)
+				if (dangqianchaopiao >= levelJsonData.MoneyCost && dengji < list.Count)
 				{
 					GameUtils.SetPlayerPrefsInt("chaopiao", dangqianchaopiao - (int)levelJsonData.MoneyCost);
 					GameUtils.SetPlayerPrefsInt("moneyDengji", dengji + 1);

@@ -332,7 +332,7 @@ public static class QueueAction
 		var cbList = _cbdTree.GetList();
 		for (int i = cbList.Count - 1; i >= 0; i--)
 		{
-			var cbd = (CallBackData<T>)cbList[i];
+			var cbd = cbList[i] as CallBackData<T>;
 			if (cbd != null && cbd.fun == __fun)
 			{
 				_cbdTree.RemoveAt(i);
@@ -346,7 +346,7 @@ public static class QueueAction
 		var cbList = _cbdTree.GetList();
 		for (int i = cbList.Count - 1; i >= 0; i--)
 		{
-			var cbd = (CallBackData<T, U>)cbList[i];
+			var cbd = cbList[i] as CallBackData<T, U>;
 			if (cbd != null && cbd.fun == __fun)
 			{
 				_cbdTree.RemoveAt(i);
@@ -360,7 +360,7 @@ public static class QueueAction
 		var cbList = _cbdTree.GetList();
 		for (int i = cbList.Count - 1; i >= 0; i--)
 		{
-			var cbd = (CallBackData<T, U, V>)cbList[i];
+			var cbd = cbList[i] as CallBackData<T, U, V>;
 			if (cbd != null && cbd.fun == __fun)
 			{
 				_cbdTree.RemoveAt(i);

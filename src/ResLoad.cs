@@ -3,7 +3,8 @@
  * load checks the path first. LoadAssetBundle also returns a spawn from the pooled GameObject
  * cache when one exists for the path. Otherwise a coroutine on CoroutineManager waits for
  * Resources.LoadAsync and then invokes the callback once for the request. The unload methods
- * release the given asset with Resources.UnloadAsset. The constructor registers Update with Tick,
+ * release the given asset with Resources.UnloadAsset; UnLoadAssetBundle destroys an instantiated
+ * GameObject instead. The constructor registers Update with Tick,
  * so creating the instance through Singleton also hooks the per-frame tick.
  */
 using UnityEngine;
@@ -70,8 +71,8 @@ public class ResLoad : Singleton<ResLoad>
         {
             if (asset != null)
             {
-                go = GameObject.Instantiate(asset) as GameObject;
-                asset = go;
+                asset = GameObject.Instantiate(asset);
+                go = asset as GameObject;
             }
             else
             {
@@ -87,7 +88,14 @@ public class ResLoad : Singleton<ResLoad>
 
     public void UnLoadAssetBundle(string path, ResHelper.OnResObjectsLoadOver callback, UnityEngine.Object obj, bool isDependent = true)
     {
-        Resources.UnloadAsset(obj);
+        if (obj is GameObject)
+        {
+            GameObject.Destroy(obj);
+        }
+        else
+        {
+            Resources.UnloadAsset(obj);
+        }
     }
 
     public void LoadString<T>(string path, ResHelper.OnResNodeLoadOver<T> callback, System.Object parameter = null, bool isClone = true, string resName = null, bool isOnlyBundle = false)  where T:JsonBaseData

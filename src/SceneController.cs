@@ -333,7 +333,7 @@ public class SceneController : Singleton<SceneController>
             for (int i = 0; i < itemGroupIdList.Count; i++)
             {
                 temptotalGropeId += int.Parse(itemGroupIdList[i][1]);
-                if (weight <= temptotalGropeId)
+                if (weight < temptotalGropeId)
                 {
                     float tempOffsetz = loadTplayer(i, int.Parse(itemGroupIdList[i][0]));
                     if (tempOffsetz > format_offsetz)
@@ -377,7 +377,7 @@ public class SceneController : Singleton<SceneController>
         for (int i = 0; i < itemIdWeightList.Count; i++)
         {
             temptotalItemId += int.Parse(itemIdWeightList[i][1]);
-            if (weight <= temptotalItemId)
+            if (weight < temptotalItemId)
             {
                 format_itemId = int.Parse(itemIdWeightList[i][0]);
                 break;

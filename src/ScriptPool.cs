@@ -193,7 +193,7 @@ public class ScriptPool<T> where T : class,IScriptPool,new()
             // Objects never handed out by GetIdleObject are not in the in-use dictionary and are
             // ignored. The in-use entry is not removed here, so it remains after the object goes
             // idle.
-            if (PoolData.Instance.m_dPoolUseCacheDic.ContainsKey(type)
+            if (!t.IsIdle && PoolData.Instance.m_dPoolUseCacheDic.ContainsKey(type)
                 && PoolData.Instance.m_dPoolUseCacheDic[type].ContainsKey(t.GetHashCode()))
             {
                 //接受对象回收的行为
@@ -213,16 +213,19 @@ public class ScriptPool<T> where T : class,IScriptPool,new()
     /// </summary>
     public static void Clear()
     {
-        Type type = typeof(T);
-
-        if(PoolData.Instance.m_dPoolIdleCacheDic.ContainsKey(type))
+        lock (PoolData.Instance.usingCacheLocker)
         {
-            PoolData.Instance.m_dPoolIdleCacheDic[type].Clear();
-        }
+            Type type = typeof(T);
 
-        if(PoolData.Instance.m_dPoolUseCacheDic.ContainsKey(type))
-        {
-            PoolData.Instance.m_dPoolUseCacheDic[type].Clear();
+            if(PoolData.Instance.m_dPoolIdleCacheDic.ContainsKey(type))
+            {
+                PoolData.Instance.m_dPoolIdleCacheDic[type].Clear();
+            }
+
+            if(PoolData.Instance.m_dPoolUseCacheDic.ContainsKey(type))
+            {
+                PoolData.Instance.m_dPoolUseCacheDic[type].Clear();
+            }
         }
     }
 
@@ -232,24 +235,27 @@ public class ScriptPool<T> where T : class,IScriptPool,new()
     /// </summary>
     public static void ClearAll()
     {
-        foreach(var row in PoolData.Instance.m_dPoolIdleCacheDic)
+        lock (PoolData.Instance.usingCacheLocker)
         {
-            if(row.Value!=null)
+            foreach(var row in PoolData.Instance.m_dPoolIdleCacheDic)
             {
-                row.Value.Clear();
+                if(row.Value!=null)
+                {
+                    row.Value.Clear();
+                }
             }
-        }
 
-        PoolData.Instance.m_dPoolIdleCacheDic.Clear();
+            PoolData.Instance.m_dPoolIdleCacheDic.Clear();
 
-        foreach(var row in PoolData.Instance.m_dPoolUseCacheDic)
-        {
-            if(row.Value!=null)
+            foreach(var row in PoolData.Instance.m_dPoolUseCacheDic)
             {
-                row.Value.Clear();
+                if(row.Value!=null)
+                {
+                    row.Value.Clear();
+                }
             }
-        }
 
-        PoolData.Instance.m_dPoolUseCacheDic.Clear();
+            PoolData.Instance.m_dPoolUseCacheDic.Clear();
+        }
     }
 }

@@ -133,6 +133,7 @@ public class SpacialComp3D : SpriteComp
         set
         {
             _rotX = value;
+            isDirty = true;
         }
         get { return _rotX; }
     }

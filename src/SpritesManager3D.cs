@@ -306,7 +306,7 @@ public class SpritesManager3D : Singleton<SpritesManager3D>
 					{
 						continue;
 					}
-					float dd = Vector2.Distance(sprite.transform.position, src.transform.position);
+					float dd = Vector3.Distance(sprite.transform.position, src.transform.position);
 					if (dd < dis)
 					{
 						dis = dd;
@@ -328,7 +328,7 @@ public class SpritesManager3D : Singleton<SpritesManager3D>
 					{
 						continue;
 					}
-					float dd = Vector2.Distance(sprite.transform.position, src.transform.position);
+					float dd = Vector3.Distance(sprite.transform.position, src.transform.position);
 					if (dd < dis)
 					{
 						dis = dd;

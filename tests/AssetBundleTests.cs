@@ -182,7 +182,7 @@ namespace Tests
             Assert.Equal(new[] { "lbase" }, Manager.GetDependencies("lmain"));
 
             // Synchronous: the dependency is loaded first; each load adds a reference, an unload takes one
-            // from the bundle and from its dependency.
+            // from the bundle, and the last one releases it and takes one from its dependency.
             NBLoadedAssetBundle main = Manager.LoadAssetBundle("lmain");
             NBLoadedAssetBundle dep = Manager.GetLoadedAssetBundle("lbase");
             Assert.Equal("base", dep.m_AssetBundle.LoadAsset<TextAsset>("base").text);
@@ -191,8 +191,10 @@ namespace Tests
             Assert.Equal("hello", Manager.LoadAsset<TextAsset>("lmain", "note").text);
             Assert.Equal(mainRefs + 2, main.m_ReferencedCount);
             Manager.UnloadAssetBundle("lmain");
-            Assert.Equal((mainRefs + 1, depRefs - 1), (main.m_ReferencedCount, dep.m_ReferencedCount));
-            Assert.Null(Manager.LoadAssetBundle("lmissing").m_AssetBundle);
+            Assert.Equal((mainRefs + 1, depRefs), (main.m_ReferencedCount, dep.m_ReferencedCount));
+            Assert.Null(Manager.LoadAssetBundle("lmissing"));
+            Bundle("streaming/Android/lmissing", "Assets/late.txt", "late");
+            Assert.Equal("late", Manager.LoadAsset<TextAsset>("lmissing", "late").text);
             Manager.LoadScene("lscene", "level7", LoadSceneMode.Single);
             Assert.Equal("level7", SceneManager.GetActiveScene().name);
 
@@ -203,6 +205,9 @@ namespace Tests
             finally { Console.SetError(stderr); }
             Assert.Equal("DumpAssetBundleName(ab) Count:2\nassets/prefabs/hero.prefab\nassets/note.txt\nDumpAssetBundleName(ab) Assetbundle Is NULL\n",
                 log.ToString().Replace(Environment.NewLine, "\n"));
+            for (int i = 0; i <= mainRefs; i++) Manager.UnloadAssetBundle("lmain");
+            Assert.Null(Manager.GetLoadedAssetBundle("lmain"));
+            Assert.Equal(depRefs - 1, dep.m_ReferencedCount);
 
             // Asynchronous, from the local folder: nothing finishes until the manager's status is Completed.
             Manager.ManagerStatus = Status.ProcessData;

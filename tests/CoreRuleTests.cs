@@ -230,6 +230,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TOneAnimator_KnowsClipsAndParametersOnceInitialized()
+        {
+            var animator = new GameObject("body").AddComponent<Animator>();
+            animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = "walk", length = 1.5f } } };
+            animator.SetFloat("BlendTreeX", 0.5f);
+            var anim = new Eldara.Engine.Comp.TOneAnimator();
+            anim.Initialize(animator);
+            Assert.Equal(1.5f, anim.GetClipLength("walk"));
+            Assert.Equal(0f, anim.GetClipLength("run"));
+            Assert.Equal(0.5f, anim.GetFloat("BlendTreeX"));
+            Assert.Equal(-1f, anim.GetFloat("BlendTreeY"));
+        }
+
+        [Fact]
         public void G16_SceneRandomKeepsOneListedChildActive()
         {
             var prefab = UnityEngine.Resources.Load<GameObject>("Scene/Prefabs_scene/scenebig_0425_02");

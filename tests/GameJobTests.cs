@@ -215,9 +215,13 @@ namespace Tests
             Assert.False(panel.Has("jinbiTishiInfo"), "the last level refuses");
             s.Send("click rightJiaBtn");
             panel = s.Show();
-            Assert.Equal("Lv.1", panel.Value("rightLvText"));
+            Assert.Equal("Lv.2", panel.Value("rightLvText"));
+            Assert.Equal("0", panel.Value("chaopiaoText"));
+            s.Send("click rightJiaBtn");
+            panel = s.Show();
+            Assert.Equal("Lv.2", panel.Value("rightLvText"));
             Assert.True(panel.Has("jinbiTishiInfo"), "too little cash opens the coin offer");
-            Assert.Equal(30, s.Pref("chaopiao"));
+            Assert.Equal(0, s.Pref("chaopiao"));
         }
 
         [Fact]

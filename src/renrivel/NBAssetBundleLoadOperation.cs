@@ -88,24 +88,37 @@ namespace renrivel
 		{
 			string szSavePath = Config.PathInLocalDisk;
 			Debug.Log("FinishDownload : Write Local File : " + szSavePath);
+			bool szWritten = false;
+			System.IO.FileStream szWriter = null;
 			try
 			{
-				System.IO.FileStream szWriter = NBAssetBundleManager.OpenFileToWrite(szSavePath);
+				// A failed download writes nothing, so the local file and its version stay as they were.
+				if (!string.IsNullOrEmpty(Request.error))
+				{
+					Debug.Log("Download AssetBundle:" + Config.name + " Fail! " + Request.error);
+					return;
+				}
+				szWriter = NBAssetBundleManager.OpenFileToWrite(szSavePath);
 				System.IO.BinaryWriter b = new System.IO.BinaryWriter(szWriter);
 				b.Write(Request.bytes);
 				b.Flush();
 				szWriter.Flush();
 				b.Close();
 				szWriter.Close();
-				Request.Dispose();
-				Request = null;
+				szWritten = true;
 
 			}
 			catch (System.Exception e)
 			{
 				Debug.Log(e.ToString());
 			}
-			if (System.IO.File.Exists(szSavePath))
+			finally
+			{
+				if (szWriter != null) szWriter.Close();
+				if (Request != null) Request.Dispose();
+				Request = null;
+			}
+			if (szWritten && System.IO.File.Exists(szSavePath))
 			{
 				NBAssetBundleManager.GetSingleton().VersionManager.UpdateVersion(Config);
 				Debug.Log("Write local file success:" + szSavePath);
@@ -172,7 +185,10 @@ namespace renrivel
 				Debug.Log("NBAssetBundleLoadFromLocalFile :" + Config.name + " %" + Request.progress);
 				if (Request != null && Request.isDone)
 				{
-					NBAssetBundleManager.GetSingleton().AddLoadedAssetBundle(Config.name, Request.assetBundle);
+					if (Request.assetBundle != null)
+					{
+						NBAssetBundleManager.GetSingleton().AddLoadedAssetBundle(Config.name, Request.assetBundle);
+					}
 					Request = null;
 					done = true;
 					Debug.Log("NBAssetBundleLoadFromLocalFile :" + Config.name + " Loaded" );

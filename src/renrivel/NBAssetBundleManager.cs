@@ -247,7 +247,7 @@ namespace renrivel
 				case RuntimePlatform.OSXPlayer:
                     return "OSX";
                 default:
-                    return null;
+                    return platform.ToString();
             }
         }
 
@@ -304,6 +304,7 @@ namespace renrivel
             if (manifestBundle != null)
             {
                 AssetBundleManifestObject = manifestBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
+                manifestBundle.Unload(false);
             }
             ManagerStatus = Status.Completed;
         }
@@ -438,6 +439,10 @@ namespace renrivel
 			{
 				Debug.Log("Success!!"); 
 			}
+			else
+			{
+				return null;
+			}
 
 			loadedAssetBundle = AddLoadedAssetBundle(assetBundleName, assetBundle);
             //不能写在if内部
@@ -453,6 +458,13 @@ namespace renrivel
             {
                 loadedAssetBundle.m_ReferencedCount--;
             }
+            // The bundle and, once, its dependencies are released when its last reference goes.
+            if (loadedAssetBundle == null || loadedAssetBundle.m_ReferencedCount > 0)
+            {
+                return;
+            }
+            loadedAssetBundle.OnUnload();
+            _LoadedAssetBundles.Remove(assetBundleName);
             string[] szDependencies = null;
             if (_Dependencies.TryGetValue(assetBundleName, out szDependencies))
             {
@@ -481,6 +493,7 @@ namespace renrivel
 			Debug.Log("LoadAsset:" + typeof(T).Name + ":" + assetBundleName + ":" + assetName);
 			
             NBLoadedAssetBundle loadedAssetBundle = LoadAssetBundle(assetBundleName);
+            if (loadedAssetBundle == null) return null;
 
             return loadedAssetBundle.m_AssetBundle.LoadAsset<T>(assetName);
         }
@@ -495,6 +508,7 @@ namespace renrivel
 		{
 			string szScene = string.Empty;
 			NBLoadedAssetBundle loadedAssetBundle = LoadAssetBundle(assetBundleName);
+			if (loadedAssetBundle == null) return;
 
 			//检查场景.
 			sceneName += ".unity";
@@ -505,7 +519,7 @@ namespace renrivel
 
 			foreach (string scenepath in scenepaths)
 			{
-				if (scenepath.Contains(sceneName))
+				if (scenepath.EndsWith("/" + sceneName))
 				{
 					szScene = Path.GetFileNameWithoutExtension(scenepath);
 				}

@@ -2,7 +2,7 @@
  * Keeps a local binary manifest of asset bundles (a hash string, an Int32 count, then one record
  * per bundle) and brings it in line with the target version the server offers. Initialize must run
  * first, since it sets the manifest path and loads the stored Hash and entries. Merge fetches the
- * target list and deletes bundles that are no longer listed. It queues new or changed Asset-type
+ * target list (a failed fetch changes nothing) and deletes bundles that are no longer listed. It queues new or changed Asset-type
  * bundles for MergeNetwork, which runs up to three downloads at once, and the rest for
  * MergeStreamingPath, which copies them one by one and records each through UpdateVersion. Hash is
  * set to the target only once both queues are empty.
@@ -171,6 +171,14 @@ namespace renrivel
             {
                 yield return new WaitForFixedUpdate();
             }
+            // A failed or empty download leaves the local bundles and Hash as they are; TargetHash
+            // goes back to Hash, so a later Merge fetches the list again.
+            if (!string.IsNullOrEmpty(request.error) || request.bytes.Length == 0)
+            {
+                Debug.Log("DownloadAndReadTargetVersionFile Fail : " + url + " " + request.error);
+                TargetHash = Hash;
+                yield break;
+            }
             MemoryStream ms = new MemoryStream(request.bytes);
             StreamReader sr = new StreamReader(ms, System.Text.Encoding.UTF8);
             string line = null;
@@ -306,6 +314,11 @@ namespace renrivel
                 }
                 Debug.Log("Bytes Count:" + www.bytes.Length);
                 Debug.Log("Error:" + (string.IsNullOrEmpty(www.error) ? "null" : www.error));
+                // A failed read keeps the bundle queued, so Hash stays old and a later Merge retries it.
+                if (!string.IsNullOrEmpty(www.error))
+                {
+                    yield break;
+                }
 
                 FileStream fileStream = NBAssetBundleManager.OpenFileToWrite(bundle.PathInLocalDisk);
                 BinaryWriter bw = new BinaryWriter(fileStream);
@@ -365,17 +378,23 @@ namespace renrivel
             {
                 FileStream fileStream = new FileStream(FileName, FileMode.Open, FileAccess.Read);
                 BinaryReader br = new BinaryReader(fileStream);
-                // The read order matches WriteData: a length-prefixed string, an Int32 count, then
-                // that many records read by GameConfigAssetBundle(BinaryReader).
-                Hash = br.ReadString();
-                int assetBundleAmount = br.ReadInt32();
-                for (int i = 0; i < assetBundleAmount; ++i)
+                try
                 {
-                    GameConfigAssetBundle config = new GameConfigAssetBundle(br);
-                    _ConfigDic.Add(config.name, config);
+                    // The read order matches WriteData: a length-prefixed string, an Int32 count, then
+                    // that many records read by GameConfigAssetBundle(BinaryReader).
+                    Hash = br.ReadString();
+                    int assetBundleAmount = br.ReadInt32();
+                    for (int i = 0; i < assetBundleAmount; ++i)
+                    {
+                        GameConfigAssetBundle config = new GameConfigAssetBundle(br);
+                        _ConfigDic.Add(config.name, config);
+                    }
                 }
-                br.Close();
-                fileStream.Close();
+                finally
+                {
+                    br.Close();
+                    fileStream.Close();
+                }
             }
             else
             {

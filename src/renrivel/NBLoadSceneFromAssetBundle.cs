@@ -113,7 +113,7 @@ public class NBLoadSceneFromAssetBundleOnDevice : NBLoadSceneFromAssetBundle
 			string sceneName = string.Empty;
 			foreach (string scenepath in scenepaths)
 			{
-				if (scenepath.Contains(SceneName))
+				if (scenepath.EndsWith("/" + SceneName + ".unity"))
 				{
 					sceneName = Path.GetFileNameWithoutExtension(scenepath);
 				}

@@ -31,7 +31,10 @@ namespace UnityEngine
         public AnimationClip clip;
     }
 
-    public class RuntimeAnimatorController : Object { }
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
 
     public abstract class StateMachineBehaviour : ScriptableObject { }
 

@@ -31,6 +31,15 @@ namespace Eldara.Engine.Comp
                 Debug.Log("!!!TOneAnimator.Initialize 某个animator是null");
                 return;
             }
+            _clipDict = new Dictionary<string, AnimationClip>();
+            foreach (AnimationClip clip in _animator.runtimeAnimatorController.animationClips)
+            {
+                _clipDict[clip.name] = clip;
+            }
+            if (_animator.isInitialized)
+            {
+                GetAnimationParameter();
+            }
         }
 
         private void GetAnimationParameter()
@@ -565,7 +574,7 @@ namespace Eldara.Engine.Comp
                 return -1;
             }
             AnimatorStateInfo currState = _animator.GetCurrentAnimatorStateInfo(layerIndex);           
-            float process = currState.normalizedTime - (int)(currState.normalizedTime / currState.length) * currState.length;           
+            float process = currState.normalizedTime - (int)currState.normalizedTime;           
             return process;
         }
 

@@ -227,8 +227,8 @@ namespace Eldara.Game.Sprite
 
         private bool IsSetCollision()
         {
-            return Data != null || Data.Type == SpriteType.luzhang || Data.Type == SpriteType.jingjiexian || Data.Type == SpriteType.chaopiao || Data.Type == SpriteType.che || Data.Type == SpriteType.tunvlang 
-                ||Data.Type == SpriteType.jiejiuyao || Data.Type == SpriteType.gou ||Data.Type==SpriteType.luzhang2;
+            return Data != null && (Data.Type == SpriteType.luzhang || Data.Type == SpriteType.jingjiexian || Data.Type == SpriteType.chaopiao || Data.Type == SpriteType.che || Data.Type == SpriteType.tunvlang 
+                ||Data.Type == SpriteType.jiejiuyao || Data.Type == SpriteType.gou ||Data.Type==SpriteType.luzhang2);
         }
 
         public virtual void FaceTo(Vector3 vector, bool needLerp = false)

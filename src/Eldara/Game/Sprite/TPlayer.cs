@@ -118,7 +118,7 @@ namespace Eldara.Game.Sprite
                     if (spriteRef != null)
                     {
                         var sprite = spriteRef.spriteClass as TPlayer;
-                        if (Singleton<PlayerGameInfo>.instance.IsHero(Data) && sprite != null && !sprite.Data.IsDie)
+                        if (Singleton<PlayerGameInfo>.instance.IsHero(Data) && sprite != null && sprite.Data != null && !sprite.Data.IsDie)
                         {
                             Singleton<FightingManager>.instance.CollisionFun(this, sprite); 
                         }

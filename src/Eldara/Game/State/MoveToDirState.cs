@@ -115,8 +115,9 @@ namespace Eldara.Game.State
                 
             }
 
-            move.z += this.sprite.spacial.worldPosi.z;
-            this.sprite.spacial.worldPosi = move;
+            Vector3 posi = move;
+            posi.z += this.sprite.spacial.worldPosi.z;
+            this.sprite.spacial.worldPosi = posi;
         }
 
         public override void Clear()
