@@ -165,6 +165,22 @@ namespace Tests
             Assert.Equal("bd 1", Local("bd"));
             Assert.Equal("bs 2", Local("bs"));
             Assert.Equal("b2", Manager.VersionManager.Hash);
+
+            // A download that fails (b3), a streaming copy that fails (b4) and a list that can't be read
+            // (b5) write nothing, delete nothing and keep the hash at b2.
+            Put("Android/b1/b3.txt", "bs,2,true\nbd,1\nbx,1");
+            Merge("b3", false);
+            Assert.Null(Local("bx"));
+            Assert.Null(Manager.VersionManager.GetAssetBundleConfig("bx"));
+            Assert.Equal("b2", Manager.VersionManager.Hash);
+            Put("Android/b1/b4.txt", "bs,4,true\nbd,1");
+            File.Delete(Path.Combine(root, "streaming/Android/bs"));
+            Merge("b4", false);
+            Assert.Equal("bs 2", Local("bs"));
+            Assert.Equal("b2", Manager.VersionManager.Hash);
+            Merge("b5", false);
+            Assert.Equal(new[] { "bs 2", "bd 1" }, new[] { Local("bs"), Local("bd") });
+            Assert.Equal("b2", Manager.VersionManager.Hash);
             Assert.Equal(errors, EngineLoop.ErrorCount);
         }
 

@@ -161,6 +161,22 @@ namespace Tests
             Frame();
             Frame();
             Assert.Equal(new[] { 1, 2, 3 }, got);
+
+            // Removing by delegate passes over the entries of another arity or argument type.
+            Action<int, int, int> three = (a, b, c) => got.Add(a + b + c);
+            Action<int, int> two = (a, b) => got.Add(a + b);
+            var texts = new List<string>();
+            QueueAction.AddCallback(three, 10, 10, 10, 0);
+            QueueAction.AddCallback(two, 10, 10, 0);
+            QueueAction.AddCallback(fun, 4, 0);
+            QueueAction.AddCallback<string>(texts.Add, "left", 0);
+            QueueAction.RemoveCallback(three);
+            QueueAction.RemoveCallback(two);
+            QueueAction.RemoveCallback(fun);
+            Frame();
+            Frame();
+            Assert.Equal(new[] { 1, 2, 3 }, got);
+            Assert.Equal(new[] { "left" }, texts);
         }
 
         [Fact]
@@ -227,6 +243,22 @@ namespace Tests
             Tick.LateUpdate();
             Assert.Null(mgr.GetSprite(9002));
             Assert.Null(mgr.GetSprite(9001, (int)SpriteType.luzhang));
+        }
+
+        [Fact]
+        public void ResLoad_GivesCopiesOfAnyAssetAndUnloadDestroysAnInstance()
+        {
+            MonoBehaviourSingleton<CoroutineManager>.GetSingleton();
+            var got = new Dictionary<string, UnityEngine.Object>();
+            ResHelper.OnResNodeLoadOver over = (path, obj, p) => got[path] = obj;
+            ResLoad.Instance.LoadAssetBundle("Config/GroupJsonData", over);
+            ResLoad.Instance.LoadAssetBundle("juese/zuihan", over);
+            for (int i = 0; i < 5 && got.Count < 2; i++) Frame();
+            Assert.IsType<TextAsset>(got["Config/GroupJsonData"]);
+            var hero = Assert.IsType<GameObject>(got["juese/zuihan"]);
+            ResLoad.Instance.UnLoadAssetBundle("juese/zuihan", null, hero);
+            Frame();
+            Assert.True(hero == null);
         }
 
         [Fact]

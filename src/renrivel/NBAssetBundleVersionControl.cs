@@ -5,7 +5,7 @@
  * target list (a failed fetch changes nothing) and deletes bundles that are no longer listed. It queues new or changed Asset-type
  * bundles for MergeNetwork, which runs up to three downloads at once, and the rest for
  * MergeStreamingPath, which copies them one by one and records each through UpdateVersion. Hash is
- * set to the target only once both queues are empty.
+ * set to the target only once both queues are empty and every listed bundle is recorded.
  */
 using UnityEngine;
 using System.Collections;
@@ -82,7 +82,26 @@ namespace renrivel
         /// <summary>
         /// 合并是否成功（是否签合了通信以及本地目录下所有的AssetBundle）
         /// </summary>
-        public bool IsMergeCompleted { get { return IsMergeNetworkCompleted && IsMergeStreamingPathCompleted; } }
+        public bool IsMergeCompleted { get { return IsMergeNetworkCompleted && IsMergeStreamingPathCompleted && IsTargetRecorded; } }
+        /// <summary>
+        /// Every bundle of the target list is recorded locally with the target's hash; a failed
+        /// download or copy is not recorded.
+        /// </summary>
+        bool IsTargetRecorded
+        {
+            get
+            {
+                foreach (var target in _TargetConfigDic.Values)
+                {
+                    GameConfigAssetBundle config = GetAssetBundleConfig(target.name);
+                    if (config == null || !object.Equals(config.hash, target.hash))
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
+        }
         /// <summary>
         /// 是否完成通信下载的AssetBundle的合并
         /// </summary>
