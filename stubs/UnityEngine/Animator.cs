@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Animator and its helper types. Parameters are kept by name and Play /
-// CrossFade / SetLayerWeight are recorded; no controller, no clip plays, no animation event fires.
+// CrossFade / SetLayerWeight are recorded; a controller only lists its clips, no clip plays, no animation event fires.
 using System.Collections.Generic;
 using System.Text;
 
