@@ -2,10 +2,11 @@
  * Keeps a local binary manifest of asset bundles (a hash string, an Int32 count, then one record
  * per bundle) and brings it in line with the target version the server offers. Initialize must run
  * first, since it sets the manifest path and loads the stored Hash and entries. Merge fetches the
- * target list (a failed fetch changes nothing) and deletes bundles that are no longer listed. It queues new or changed Asset-type
- * bundles for MergeNetwork, which runs up to three downloads at once, and the rest for
- * MergeStreamingPath, which copies them one by one and records each through UpdateVersion. Hash is
- * set to the target only once both queues are empty and every listed bundle is recorded.
+ * target list (a failed fetch changes nothing) and deletes bundles that are no longer listed. It
+ * queues new or changed Asset-type bundles for MergeNetwork, which runs up to three downloads at
+ * once, and the rest for MergeStreamingPath, which copies them one by one and records each through
+ * UpdateVersion. Hash is set to the target only once both queues are empty and every listed bundle
+ * is recorded.
  */
 using UnityEngine;
 using System.Collections;
