@@ -1,4 +1,4 @@
-// The asset-bundle code (renrivel) through the stand-in engine (shared/jobs.md L2): version entries, the
+// The asset-bundle code (renrivel) through the stand-in engine: version entries, the
 // version merge against lists and bundles laid out in a temporary folder, and loading from bundles.
 // The manager is one singleton per process, so each test has its own folders and its own bundle names and
 // hashes; only Bundles_LoadWithDependenciesAssetsAndScenes ships a manifest (the manager keeps the first).

@@ -1,5 +1,5 @@
 // The rules the jobs rest on, through the game's own code in this process: the frame clock, events,
-// sprite ids, tables, script pools and the queue that spreads work over frames; and SceneRandom (G16).
+// sprite ids, tables, script pools and the queue that spreads work over frames; and SceneRandom.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -276,7 +276,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G16_SceneRandomKeepsOneListedChildActive()
+        public void SceneRandomKeepsOneListedChildActive()
         {
             var prefab = UnityEngine.Resources.Load<GameObject>("Scene/Prefabs_scene/scenebig_0425_02");
             GameObject segment = UnityEngine.Object.Instantiate(prefab);

@@ -1,4 +1,4 @@
-// One test a game job (shared/jobs.md G1-G15), each played through the host as a player would.
+// One test a game job, each played through the host as a player would.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -38,7 +38,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G1_StartUpShowsTheStartPanel()
+        public void StartUpShowsTheStartPanel()
         {
             using var s = new HostSession();
             Screen screen = s.StartUp();
@@ -49,7 +49,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G2_FirstRunStartsAtOnceLaterOnesAfterTheCarOffer()
+        public void FirstRunStartsAtOnceLaterOnesAfterTheCarOffer()
         {
             using (var first = new HostSession())
             {
@@ -70,7 +70,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G3_TheHeroWalksAndTheDistanceCounts()
+        public void TheHeroWalksAndTheDistanceCounts()
         {
             using var s = new HostSession(Returning());
             Screen start = StartRun(s);
@@ -86,7 +86,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G4_DragAndButtonsSteerAndFullTiltFalls()
+        public void DragAndButtonsSteerAndFullTiltFalls()
         {
             using var s = new HostSession(Returning());
             Screen start = StartRun(s);
@@ -105,7 +105,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G5_DrunkennessGrowsEveryFewSeconds()
+        public void DrunkennessGrowsEveryFewSeconds()
         {
             using var s = new HostSession(Returning());
             Screen start = StartRun(s);
@@ -116,7 +116,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G6_ItemsOnTheRoad()
+        public void ItemsOnTheRoad()
         {
             using var s = new HostSession(Returning());
             Screen start = StartRun(s);
@@ -143,7 +143,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G7_FallingRevivesForAnAdOrForCash()
+        public void FallingRevivesForAnAdOrForCash()
         {
             using var s = new HostSession(Returning(("chaopiao", 150)));
             StartRun(s);
@@ -170,7 +170,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G8_CollectOnceOrTwiceAndKeepTheBest()
+        public void CollectOnceOrTwiceAndKeepTheBest()
         {
             using var s = new HostSession(Returning());
             StartRun(s);
@@ -199,7 +199,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G9_UpgradesBuyRefuseAndStopAtTheLastLevel()
+        public void UpgradesBuyRefuseAndStopAtTheLastLevel()
         {
             using var s = new HostSession(Returning(("chaopiao", 150), ("zuijiuduDengji", 4)));
             StartRun(s);
@@ -225,7 +225,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G10_CoinOfferPaysAfterAnAdOrCloses()
+        public void CoinOfferPaysAfterAnAdOrCloses()
         {
             using var s = new HostSession(Returning());
             StartRun(s);
@@ -242,7 +242,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G11_CarOfferRidesOrWalks()
+        public void CarOfferRidesOrWalks()
         {
             using (var ride = new HostSession(Returning()))
             {
@@ -265,7 +265,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G12_SoundSwitch()
+        public void SoundSwitch()
         {
             using var s = new HostSession();
             s.StartUp();
@@ -280,7 +280,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G13_StoreAnswersUnpaid()
+        public void StoreAnswersUnpaid()
         {
             using var s = new HostSession();
             Screen before = s.StartUp();
@@ -293,7 +293,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G14_LeaderboardSignInIsRefused()
+        public void LeaderboardSignInIsRefused()
         {
             using var s = new HostSession();
             Screen before = s.StartUp();
@@ -305,7 +305,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G15_TutorialOnTheFirstRun()
+        public void TutorialOnTheFirstRun()
         {
             using var s = new HostSession();
             s.StartUp();
