@@ -21,11 +21,11 @@ namespace Eldara.Engine.Comp
             contact_trigger_action = callback;
         }
 
-        private void ContactTriggerCallback(ContactTriggerEnum type, bool isEnter, GameObject _WaterGo)
+        private void ContactTriggerCallback(ContactTriggerEnum type, bool isEnter, GameObject otherGo)
         {
             if (contact_trigger_action != null)
             {
-                contact_trigger_action(type, isEnter, _WaterGo);
+                contact_trigger_action(type, isEnter, otherGo);
             }
         }
         #endregion
@@ -69,7 +69,7 @@ namespace Eldara.Engine.Comp
                 return ContactTriggerEnum.NONE;
             switch (other.tag)
             {
-                case "Collision":
+                case TagEnum.Collision:
                     return ContactTriggerEnum.Collision;
                 default:
                     return ContactTriggerEnum.NONE;

@@ -44,17 +44,17 @@ namespace Eldara.Engine.Comp
 
         private void GetAnimationParameter()
         {
-            AnimatorControllerParameter[] agrs = _animator.parameters;
-            if (agrs == null || agrs.Length == 0)
+            AnimatorControllerParameter[] parameters = _animator.parameters;
+            if (parameters == null || parameters.Length == 0)
             {
                 return;
             }
 
-            int length = agrs.Length;
+            int length = parameters.Length;
             m_AnimParameterDic = new Dictionary<string, bool>();
             for (int i = 0; i < length; i++)
             {
-                m_AnimParameterDic[agrs[i].name] = true;
+                m_AnimParameterDic[parameters[i].name] = true;
             }
         }
 
@@ -557,8 +557,7 @@ namespace Eldara.Engine.Comp
             AnimatorClipInfo[] currAnimatorClipInfoList = _animator.GetCurrentAnimatorClipInfo(layerIndex);
             if (currAnimatorClipInfoList.Length > 0)
             {
-                AnimationClip currClip = currAnimatorClipInfoList[0].clip;
-                return currClip.name;
+                return currAnimatorClipInfoList[0].clip.name;
             }
             return null;
         }
@@ -574,8 +573,7 @@ namespace Eldara.Engine.Comp
                 return -1;
             }
             AnimatorStateInfo currState = _animator.GetCurrentAnimatorStateInfo(layerIndex);           
-            float process = currState.normalizedTime - (int)currState.normalizedTime;           
-            return process;
+            return currState.normalizedTime - (int)currState.normalizedTime;
         }
 
         /**

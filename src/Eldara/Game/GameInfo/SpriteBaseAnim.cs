@@ -40,7 +40,7 @@ namespace Eldara.Game.GameInfo
                 blendtreeKey = _blendtreeKey;
                 switch (blendtreeKey)
                 {
-                    case 4:
+                    case GameConfig.LAND_MOVE:
                         {
                             //运动BlendTree
                             BaseAnimLerp(GameConfig.LAND_MOVE_ANIM, "BlendTreeX", "BlendTreeY", GameConfig.USE_WEAPON_ANIM_LERP_TIME,isForce, isForceSet);
@@ -55,7 +55,7 @@ namespace Eldara.Game.GameInfo
         {
             if (isForceSet)
             {
-                Tick.RemoveUpdate(new Action(OnBaseAnimLerp));
+                Tick.RemoveUpdate(OnBaseAnimLerp);
                 currBaseMode.Set(end.x, end.y);
                 AnimParametersX = _AnimParametersX;
                 AnimParametersY = _AnimParametersY;
@@ -81,8 +81,8 @@ namespace Eldara.Game.GameInfo
                 OnBaseAnimLerp();
                 if (time > 0)
                 {
-                    Tick.RemoveUpdate(new Action(OnBaseAnimLerp));
-                    Tick.AddUpdate(new Action(OnBaseAnimLerp));
+                    Tick.RemoveUpdate(OnBaseAnimLerp);
+                    Tick.AddUpdate(OnBaseAnimLerp);
                 }
             }
         }
@@ -98,7 +98,7 @@ namespace Eldara.Game.GameInfo
             }
             if (baseLerpTime >= baseTotalTime)
             {
-                Tick.RemoveUpdate(new Action(OnBaseAnimLerp));
+                Tick.RemoveUpdate(OnBaseAnimLerp);
             }
         }
 

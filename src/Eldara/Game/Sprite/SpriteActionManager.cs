@@ -179,8 +179,7 @@ namespace Eldara.Game.Sprite
                 float normalizedTime;
        
                 {
-                    AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(layer);
-                    shortNameHash = state.shortNameHash;
+                    shortNameHash = animator.GetCurrentAnimatorStateInfo(layer).shortNameHash;
                     normalizedTime = animator.GetCurrentAnimatorStateInfo(layer).normalizedTime;
 
                     if (animator.HasState(0, shortNameHash))

@@ -100,7 +100,7 @@ namespace Eldara.Game.Sprite
                 sprite_ref = gameObject.AddComponent<SpriteRef>();
             }
             sprite_ref.spriteClass = sprite;
-            (sprite as TActor).Data = data;       
+            sprite.Data = data;       
             Singleton<SpritesManager3D>.instance.hero = sprite;
             InitHeroController(sprite);
 
@@ -115,13 +115,13 @@ namespace Eldara.Game.Sprite
                 sprite_ref = gameObject.AddComponent<SpriteRef>();
             }
             sprite_ref.spriteClass = sprite;
-            (sprite as TActor).Data = data;
+            sprite.Data = data;
             InitPlayerController(sprite);
         }
 
         public static void AssemblyComp<T>(T t) where T : TActor
         {
-            T player = (T)t as T;
+            T player = t;
             player.comp.AddSpriteComp<SpriteGORootComp>();
             player.comp.AddSpriteComp<MainLoaderSpriteComp>();
 

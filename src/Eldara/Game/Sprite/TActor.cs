@@ -212,13 +212,13 @@ namespace Eldara.Game.Sprite
             {
                 if (this.isHero)
                 {
-                    this.GoRoot.hudTrm.tag = "Player";
+                    this.GoRoot.hudTrm.tag = TagEnum.Player;
                     this.GoRoot.hudTrm.gameObject.layer = this.Tran.gameObject.layer;
                 }
    
                 if (IsSetCollision())
                 {
-                    this.SetTag(this.GoRoot.bodyCtrl.transform, "Collision".ToString(), true);
+                    this.SetTag(this.GoRoot.bodyCtrl.transform, TagEnum.Collision, true);
                     this.GoRoot.hudTrm.gameObject.layer = this.Tran.gameObject.layer;
               
                 }

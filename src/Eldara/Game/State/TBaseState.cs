@@ -92,12 +92,12 @@ namespace Eldara.Game.State
         {
             if (IsIdle)
             {
-                double timeNow = (DateTime.Now - idleStartTime).TotalSeconds;
+                double idleSeconds = (DateTime.Now - idleStartTime).TotalSeconds;
                 if (recoveryTimeMargin == 0)
                 {
                     recoveryTimeMargin = 100f;
                 }
-                return timeNow > recoveryTimeMargin;
+                return idleSeconds > recoveryTimeMargin;
             }
 
             return false;
