@@ -88,8 +88,8 @@ namespace renrivel
 		{
 			string szSavePath = Config.PathInLocalDisk;
 			Debug.Log("FinishDownload : Write Local File : " + szSavePath);
-			bool szWritten = false;
-			System.IO.FileStream szWriter = null;
+			bool written = false;
+			System.IO.FileStream fileStream = null;
 			try
 			{
 				// A failed download writes nothing, so the local file and its version stay as they were.
@@ -98,14 +98,14 @@ namespace renrivel
 					Debug.Log("Download AssetBundle:" + Config.name + " Fail! " + Request.error);
 					return;
 				}
-				szWriter = NBAssetBundleManager.OpenFileToWrite(szSavePath);
-				System.IO.BinaryWriter b = new System.IO.BinaryWriter(szWriter);
-				b.Write(Request.bytes);
-				b.Flush();
-				szWriter.Flush();
-				b.Close();
-				szWriter.Close();
-				szWritten = true;
+				fileStream = NBAssetBundleManager.OpenFileToWrite(szSavePath);
+				System.IO.BinaryWriter bw = new System.IO.BinaryWriter(fileStream);
+				bw.Write(Request.bytes);
+				bw.Flush();
+				fileStream.Flush();
+				bw.Close();
+				fileStream.Close();
+				written = true;
 
 			}
 			catch (System.Exception e)
@@ -114,11 +114,11 @@ namespace renrivel
 			}
 			finally
 			{
-				if (szWriter != null) szWriter.Close();
+				if (fileStream != null) fileStream.Close();
 				if (Request != null) Request.Dispose();
 				Request = null;
 			}
-			if (szWritten && System.IO.File.Exists(szSavePath))
+			if (written && System.IO.File.Exists(szSavePath))
 			{
 				NBAssetBundleManager.GetSingleton().VersionManager.UpdateVersion(Config);
 				Debug.Log("Write local file success:" + szSavePath);

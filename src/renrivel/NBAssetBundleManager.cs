@@ -390,18 +390,18 @@ namespace renrivel
 			{
 				return null;
 			}
-            NBAssetBundleLoadOperation szLoadingOperation = null;
-            if (_AssetBundleLoadingOperations.TryGetValue(assetBundleName, out szLoadingOperation))
+            NBAssetBundleLoadOperation loadingOperation = null;
+            if (_AssetBundleLoadingOperations.TryGetValue(assetBundleName, out loadingOperation))
             {
-                return szLoadingOperation;
+                return loadingOperation;
             }
 
             //如果使用LoadLocalAssetBundle 要单独判断安卓上本地流情况，其实走这接口做判断没必要了
-            szLoadingOperation = new NBAssetBundleLoadFromLocalFile(assetBundleName);
-            szLoadingOperation.Load();
-            _AssetBundleLoadingOperations.Add(assetBundleName, szLoadingOperation);
+            loadingOperation = new NBAssetBundleLoadFromLocalFile(assetBundleName);
+            loadingOperation.Load();
+            _AssetBundleLoadingOperations.Add(assetBundleName, loadingOperation);
 
-            return szLoadingOperation;
+            return loadingOperation;
         }
 
 
@@ -423,10 +423,10 @@ namespace renrivel
             string[] szDependeces = null;
             if (_Dependencies.TryGetValue(assetBundleName, out szDependeces))
             {
-                foreach(string szTemp in szDependeces)
+                foreach(string szDependence in szDependeces)
                 {
-                    Debug.Log("LoadDependence:" + szTemp);
-					LoadAssetBundle(szTemp);
+                    Debug.Log("LoadDependence:" + szDependence);
+					LoadAssetBundle(szDependence);
                 }
             }
            
@@ -483,9 +483,9 @@ namespace renrivel
 		public T LoadAsset<T>(string szName) where T : UnityEngine.Object
 		{
 			string[] szNames = szName.Split('/');
-			string szFirst = szNames[0].ToLower(); 
-			string szSecond = szNames.Length > 1 ? szNames[1] : szNames[0]; 
-			return LoadAsset<T>(szFirst, szSecond);
+			string szAssetBundleName = szNames[0].ToLower(); 
+			string szAssetName = szNames.Length > 1 ? szNames[1] : szNames[0]; 
+			return LoadAsset<T>(szAssetBundleName, szAssetName);
 		}
 		public T LoadAsset<T>(string assetBundleName, string assetName) where T : UnityEngine.Object
         {
@@ -500,8 +500,7 @@ namespace renrivel
 
 		public NBLoadAssetFromAssetBundle LoadAssetAsync(string assetBundleName, string assetName)
         {
-			NBLoadAssetFromAssetBundleOnDevice loadingOperation = new NBLoadAssetFromAssetBundleOnDevice(assetBundleName, assetName);
-			return loadingOperation;
+			return new NBLoadAssetFromAssetBundleOnDevice(assetBundleName, assetName);
         }
 
 		public void LoadScene(string assetBundleName, string sceneName, LoadSceneMode mode)
@@ -534,9 +533,7 @@ namespace renrivel
 
 		public NBLoadSceneFromAssetBundle LoadSceneAsync(string assetBundleName, string sceneName,bool allowSceneActivation = true)
 		{
-			NBLoadSceneFromAssetBundle operation =
-				new NBLoadSceneFromAssetBundleOnDevice(assetBundleName, sceneName,allowSceneActivation);
-			return operation;
+			return new NBLoadSceneFromAssetBundleOnDevice(assetBundleName, sceneName,allowSceneActivation);
 		}
 
         public static void DumpAssetBundleName(AssetBundle ab)
