@@ -131,9 +131,9 @@ public class FightingManager : Singleton<FightingManager>
             Tick.AddCallback(CheCallback, Singleton<JsonNetManager>.instance.GetJson<ConfigConstJsonData>(ConfigConstKey.car_time.Trim()).Value);
             cheStartZ = SourceTa.spacial.worldPosi.z;
             ShuaQian();
-            Vector3 aff_vec = SourceTa.spacial.worldPosi;
-            aff_vec.x = tragetTa.spacial.worldPosi.x;
-            SourceTa.spacial.worldPosi = aff_vec;
+            Vector3 worldPosi = SourceTa.spacial.worldPosi;
+            worldPosi.x = tragetTa.spacial.worldPosi.x;
+            SourceTa.spacial.worldPosi = worldPosi;
             if(cheCameraGo == null)
             {
                 cheCameraGo = new GameObject();

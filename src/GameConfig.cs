@@ -130,7 +130,7 @@ public class GameConfig : Singleton<GameConfig>
     public void Init()
     {
         //不休眠
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Application.targetFrameRate = frameRate;
         Application.runInBackground = true;
         Screen.orientation = ScreenOrientation.Portrait;

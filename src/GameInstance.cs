@@ -108,7 +108,7 @@ public class GameInstance : Singleton<GameInstance>
 		}
 	}
 
-	public Transform CanvasConstantTransform
+	public Transform CanvasMediumTransform
 	{
 		get
 		{

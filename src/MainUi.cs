@@ -76,12 +76,12 @@ public class MainUi : MonoBehaviour
 		ShowKaishi(true);
 	}
 
-	private void ScoreFun(Vector3 v3)
+	private void ScoreFun(Vector3 heroPos)
 	{
-		Singleton<GameDta>.instance.heroEndPos = v3;
-		string dd = ((int)(Singleton<GameDta>.instance.heroEndPos.z - Singleton<GameDta>.instance.heroStartPos.z)).ToString() + "m";
-		if (gameInfo.defenText.text != dd) {
-			gameInfo.defenText.text = dd;
+		Singleton<GameDta>.instance.heroEndPos = heroPos;
+		string defen = ((int)(Singleton<GameDta>.instance.heroEndPos.z - Singleton<GameDta>.instance.heroStartPos.z)).ToString() + "m";
+		if (gameInfo.defenText.text != defen) {
+			gameInfo.defenText.text = defen;
 		}
 		if (Singleton<GameDta>.instance.heroEndPos.z - Singleton<GameDta>.instance.heroStartPos.z > 30 && GameUtils.GetPlayerPrefsInt ("Moving_Finish1") == 0) {
 			AdjustSdkManager.CheckEvent ("Moving_Finish1");
@@ -187,10 +187,10 @@ public class MainUi : MonoBehaviour
 		});
 	}
 
-	private void ShowLoading(bool isHide)
+	private void ShowLoading(bool isShow)
 	{
-		loadingImage.gameObject.SetActive(isHide);
-		if (!isHide) {
+		loadingImage.gameObject.SetActive(isShow);
+		if (!isShow) {
 			AdjustSdkManager.CheckEvent ("Loading_Finish");
 			MonoBehaviourSingleton<IronSourceSdkManager>.GetSingleton().ShowBannerAd();
 		}
@@ -228,8 +228,8 @@ public class MainUi : MonoBehaviour
 
 		//中心向X方向平移
 		float vx = Singleton<JsonNetManager>.instance.GetJson<ConfigConstJsonData>(ConfigConstKey.accAdd.Trim()).Value;
-		float tttt = Singleton<JsonNetManager>.instance.GetJson<ConfigConstJsonData>(ConfigConstKey.energyPer.Trim()).Value / 100f;
-		float per = gameInfo.zuijiuduSlider.value / tttt;
+		float energyPer = Singleton<JsonNetManager>.instance.GetJson<ConfigConstJsonData>(ConfigConstKey.energyPer.Trim()).Value / 100f;
+		float per = gameInfo.zuijiuduSlider.value / energyPer;
 		if (per < 1)
 		{
 			per = 1;
@@ -378,8 +378,7 @@ public class MainUi : MonoBehaviour
 	{
 		if (tp.Data.Type == SpriteType.jiejiuyao && GameUtils.GetPlayerPrefsInt("xinshouYindaoTishi_jiejiuyao") == 0)
 		{
-			var beijing = xinshouyindaoInfo.duobiTishiText.GetComponent<Text>();
-			beijing.text = Singleton<LanguageManager>.instance.GetLanguage(18);
+			xinshouyindaoInfo.duobiTishiText.GetComponent<Text>().text = Singleton<LanguageManager>.instance.GetLanguage(18);
 			xinshouyindaoInfo.duobiTishi.SetActive(true);
 			AdjustSdkManager.CheckEvent ("Guide_Medicine");
 			GameUtils.SetPlayerPrefsInt("xinshouYindaoTishi_jiejiuyao", 1);
@@ -389,8 +388,7 @@ public class MainUi : MonoBehaviour
 		}
 		else if (tp.Data.Type == SpriteType.gou && GameUtils.GetPlayerPrefsInt("xinshouYindaoTishi_gou") == 0)
 		{
-			var beijing = xinshouyindaoInfo.duobiTishiText.GetComponent<Text>();
-			beijing.text = Singleton<LanguageManager>.instance.GetLanguage(16);
+			xinshouyindaoInfo.duobiTishiText.GetComponent<Text>().text = Singleton<LanguageManager>.instance.GetLanguage(16);
 			xinshouyindaoInfo.duobiTishi.SetActive(true);
 			GameUtils.SetPlayerPrefsInt("xinshouYindaoTishi_gou", 1);
 			xinshouyindaoInfo.zuijiuduTishi.SetActive(false);
@@ -399,8 +397,7 @@ public class MainUi : MonoBehaviour
 		}
 		else if (tp.Data.Type == SpriteType.che && GameUtils.GetPlayerPrefsInt("xinshouYindaoTishi_che") == 0)
 		{
-			var beijing = xinshouyindaoInfo.duobiTishiText.GetComponent<Text>();
-			beijing.text = Singleton<LanguageManager>.instance.GetLanguage(15);
+			xinshouyindaoInfo.duobiTishiText.GetComponent<Text>().text = Singleton<LanguageManager>.instance.GetLanguage(15);
 			xinshouyindaoInfo.duobiTishi.SetActive(true);
 			AdjustSdkManager.CheckEvent ("Guide_Car");
 			GameUtils.SetPlayerPrefsInt("xinshouYindaoTishi_che", 1);
@@ -410,8 +407,7 @@ public class MainUi : MonoBehaviour
 		}
 		else if ((tp.Data.Type == SpriteType.luzhang || tp.Data.Type == SpriteType.luzhang2) && GameUtils.GetPlayerPrefsInt("xinshouYindaoTishi_zhangai") == 0)
 		{
-			var beijing = xinshouyindaoInfo.duobiTishiText.GetComponent<Text>();
-			beijing.text = Singleton<LanguageManager>.instance.GetLanguage(14);
+			xinshouyindaoInfo.duobiTishiText.GetComponent<Text>().text = Singleton<LanguageManager>.instance.GetLanguage(14);
 			xinshouyindaoInfo.duobiTishi.SetActive(true);
 			AdjustSdkManager.CheckEvent ("Guide_Roadblock");
 			GameUtils.SetPlayerPrefsInt("xinshouYindaoTishi_zhangai", 1);
@@ -497,9 +493,9 @@ public class MainUi : MonoBehaviour
 				fuhuoDaojishiTween.Pause();
 			}
 			MonoBehaviourSingleton<IronSourceSdkManager>.GetSingleton().showRewardAd(IronSourceSdkManager.dead_rv, IronSourceSdkManager.dead_rv,
-				(bool bo)=>{
+				(bool isWatched)=>{
 					Singleton<AudioManager>.instance.IsPause(true);
-						if (bo) {
+						if (isWatched) {
 						FuhuoBtn();
 						AdjustSdkManager.CheckEvent ("Video_Revive");
 						}else{
@@ -697,7 +693,7 @@ public class MainUi : MonoBehaviour
 			sd.AvatarPath = Singleton<GameConfig>.instance.chePath;
 			sd.SpritePos = t.spacial.worldPosi;
 			sd.ProplevelJsonDataId = "0";
-			TPlayer tp = Eldara.Game.Sprite.SpriteFactory.CreateSprite<Eldara.Game.Sprite.TPlayer>(sd, sd.Type.ToString());
+			Eldara.Game.Sprite.SpriteFactory.CreateSprite<Eldara.Game.Sprite.TPlayer>(sd, sd.Type.ToString());
 		}
 	}
 
@@ -707,9 +703,9 @@ public class MainUi : MonoBehaviour
 		{
 			Singleton<AudioManager>.instance.IsPause(false);
 			fuhuoInfo.daojishiAs.Stop();
-			MonoBehaviourSingleton<IronSourceSdkManager>.GetSingleton().showRewardAd(IronSourceSdkManager.dead_rv, IronSourceSdkManager.dead_rv, (bool bo) => {
+			MonoBehaviourSingleton<IronSourceSdkManager>.GetSingleton().showRewardAd(IronSourceSdkManager.dead_rv, IronSourceSdkManager.dead_rv, (bool isWatched) => {
 				Singleton<AudioManager>.instance.IsPause(true);
-				if (bo) {
+				if (isWatched) {
 					LingquBtn(2);
 					AdjustSdkManager.CheckEvent ("Video_DoubleCash");
 				}
@@ -735,9 +731,7 @@ public class MainUi : MonoBehaviour
 		if (chuzhaiyi > zuiyuanJuli)
 		{
 			GameUtils.SetPlayerPrefsInt("zuiyuanJuli", chuzhaiyi);
-			string shuzi = "LEADERBOARD_ID";
-			shuzi = "LEADERBOARD_ID";
-			EventCenter.Broadcast<string, long>(EGameEvent.eeGameEvent_SDK_REPORT_SCORE, shuzi, chuzhaiyi);
+			EventCenter.Broadcast<string, long>(EGameEvent.eeGameEvent_SDK_REPORT_SCORE, "LEADERBOARD_ID", chuzhaiyi);
 		}
 		ShowKaishi(false);
 		THero t = Singleton<SpritesManager3D>.instance.hero as THero;
@@ -760,9 +754,9 @@ public class MainUi : MonoBehaviour
 		if (go == jinbiTishiInfo.huodeBtn.gameObject)
 		{
 			Singleton<AudioManager>.instance.IsPause(false);
-			MonoBehaviourSingleton<IronSourceSdkManager>.GetSingleton().showRewardAd(IronSourceSdkManager.dead_rv, IronSourceSdkManager.dead_rv, (bool bo) => {
+			MonoBehaviourSingleton<IronSourceSdkManager>.GetSingleton().showRewardAd(IronSourceSdkManager.dead_rv, IronSourceSdkManager.dead_rv, (bool isWatched) => {
 				Singleton<AudioManager>.instance.IsPause(true);
-				if (bo) {
+				if (isWatched) {
 					int moneydengji = GameUtils.GetPlayerPrefsInt("moneyDengji");
 					if (moneydengji == 0)
 					{
@@ -805,9 +799,9 @@ public class MainUi : MonoBehaviour
 			Singleton<AudioManager>.instance.IsPause(false);
 			cheTishiInfo.daojishiAs.Stop();
 			MonoBehaviourSingleton<IronSourceSdkManager>.GetSingleton().showRewardAd(IronSourceSdkManager.dead_rv, IronSourceSdkManager.dead_rv,
-				(bool bo)=>{
+				(bool isWatched)=>{
 					Singleton<AudioManager>.instance.IsPause(true);
-					if (bo) {
+					if (isWatched) {
 						KaishiFun(true);
 					}else{
 						KaishiFun();
@@ -838,18 +832,18 @@ public class MainUi : MonoBehaviour
 		}
 	}
 
-	private float downInt = 0;
+	private float downForce = 0;
 	private Tween downTween;
 	private void OnGameDownBtn(GameObject go, PointerEventData eventData, object parameter)
 	{
 		if (go == gameInfo.dianjiLeftBtn.gameObject)
 		{
-			downInt = 0;
+			downForce = 0;
             GameDownFun(1);
 		}
 		else if (go == gameInfo.dianjiRightBtn.gameObject)
 		{
-			downInt = 0;
+			downForce = 0;
 			GameDownFun(-1);
 		}
 	}
@@ -871,9 +865,9 @@ public class MainUi : MonoBehaviour
 					downTween.Kill();
 				}
 				float time = Singleton<JsonNetManager>.instance.GetJson<ConfigConstJsonData>(ConfigConstKey.clickSmoothTime.Trim()).Value;
-				downTween = DOTween.To(() => { return downInt; }, x => downInt = x, levelJsonData.BalanceUp * value, time).SetEase(Ease.Linear).OnUpdate(() =>
+				downTween = DOTween.To(() => { return downForce; }, x => downForce = x, levelJsonData.BalanceUp * value, time).SetEase(Ease.Linear).OnUpdate(() =>
 				{
-					Singleton<PhysicalController>.instance.AddForce(downInt);
+					Singleton<PhysicalController>.instance.AddForce(downForce);
                 }).OnComplete(() =>
                 {
 	                GameDownFun(value);
