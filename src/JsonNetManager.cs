@@ -23,7 +23,7 @@ public class JsonNetManager:Singleton<JsonNetManager>
 		private int jsonLoadOkCount = 0;
 
 		//每个配置表的数据保存在一个字典中,然后以文件名保存在一个外字典中 
-		private System.Collections.Generic.Dictionary<Type, System.Collections.Generic.Dictionary<string, JsonBaseData>> dicJsonData = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.Dictionary<string, JsonBaseData>>();
+		private Dictionary<Type, Dictionary<string, JsonBaseData>> dicJsonData = new Dictionary<Type, Dictionary<string, JsonBaseData>>();
 
 		
 
@@ -137,14 +137,14 @@ public class JsonNetManager:Singleton<JsonNetManager>
 				return GetJson<T>(typeof(T), id.ToString());
 		}
 
-		public System.Collections.Generic.List<T> GetJsonAllList<T>() where T : JsonBaseData
+		public List<T> GetJsonAllList<T>() where T : JsonBaseData
 		{
-			System.Collections.Generic.List<T> jsons = null;
+			List<T> jsons = null;
 			Type type = typeof(T);
 			//先检查这个配置表里面的数据是否已经加载好了
 			if (dicJsonData.ContainsKey(type))
 			{
-					System.Collections.Generic.Dictionary<string, JsonBaseData> datas = dicJsonData[type];
+					Dictionary<string, JsonBaseData> datas = dicJsonData[type];
 				  
 					if (datas == null || datas.Count ==0)
 					{

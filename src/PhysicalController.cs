@@ -46,8 +46,8 @@ public class PhysicalController : Singleton<PhysicalController>
         {
             if (cubeGoTra.localEulerAngles.z > 180)
             {
-                float value2 = cubeGoTra.localEulerAngles.z - 360;
-                if (value2 <= -rotationRatioValueChe && value>0)
+                float angleZ = cubeGoTra.localEulerAngles.z - 360;
+                if (angleZ <= -rotationRatioValueChe && value>0)
                 {
                     cubeRigidbody.velocity = Vector3.zero;
                 }

@@ -23,7 +23,7 @@ public class ResLoad : Singleton<ResLoad>
     {
         // A null or empty path still invokes the callback with a null asset, so a caller waiting
         // on it always gets an answer.
-        if (string.IsNullOrEmpty((path)))
+        if (string.IsNullOrEmpty(path))
         {
             Debug.LogError("AssetBundle资源请求加载出错，资源路径为null");
 
@@ -61,7 +61,6 @@ public class ResLoad : Singleton<ResLoad>
         ResourceRequest request = Resources.LoadAsync(path);
         yield return request;
 
-        GameObject go = null;
         var asset = request.asset;
       
         // With isClone the callback receives the instantiated copy, not the loaded prefab, and a
@@ -72,7 +71,6 @@ public class ResLoad : Singleton<ResLoad>
             if (asset != null)
             {
                 asset = GameObject.Instantiate(asset);
-                go = asset as GameObject;
             }
             else
             {
@@ -100,7 +98,7 @@ public class ResLoad : Singleton<ResLoad>
 
     public void LoadString<T>(string path, ResHelper.OnResNodeLoadOver<T> callback, System.Object parameter = null, bool isClone = true, string resName = null, bool isOnlyBundle = false)  where T:JsonBaseData
     {
-        if (string.IsNullOrEmpty((path)))
+        if (string.IsNullOrEmpty(path))
         {
             Debug.LogError("LoadString资源请求加载出错，资源路径为null");
 

@@ -164,8 +164,8 @@ public class SceneController : Singleton<SceneController>
                         else
                         {
                             List<RandomProplevelGuoupJsonData> jsonList = JsonNetManager.Instance.GetJsonAllList<RandomProplevelGuoupJsonData>();
-                            int weight = UnityEngine.Random.Range(0, jsonList.Count);
-                            randomProplevelGuoupJsonData = jsonList[weight];
+                            int index = UnityEngine.Random.Range(0, jsonList.Count);
+                            randomProplevelGuoupJsonData = jsonList[index];
                             proplevelRandomId = randomProplevelGuoupJsonData.PropleveEndId;
                             proplevelJsonData = JsonNetManager.Instance.GetJson<ProplevelJsonData>(randomProplevelGuoupJsonData.PropleveStartId);
                             proplevelJsonDataDistance += proplevelJsonData.Distance;
@@ -389,7 +389,7 @@ public class SceneController : Singleton<SceneController>
             for (int i = 1; i <= 5; i++)
             {
                 SpriteData spriteData = GetDaojuData(weizhi, format_itemId, i);
-                TPlayer chaopiaoTp = SpriteFactory.CreateSprite<TPlayer>(spriteData, spriteData.Type.ToString()) as TPlayer;
+                TPlayer chaopiaoTp = SpriteFactory.CreateSprite<TPlayer>(spriteData, spriteData.Type.ToString());
                 chaopiaoTp.OnResLoadOverCallBack(loadCallBack, chaopiaoTp);
                 taList.Add(chaopiaoTp);
                 if(GameDta.Instance.xinshouYindaoEnum == XinshouYindaoEnum.shuaguai_3)
@@ -405,7 +405,7 @@ public class SceneController : Singleton<SceneController>
         else
         {
             SpriteData spriteData = GetDaojuData(weizhi, format_itemId, 0);
-            TPlayer tp = SpriteFactory.CreateSprite<TPlayer>(spriteData, spriteData.Type.ToString()) as TPlayer;
+            TPlayer tp = SpriteFactory.CreateSprite<TPlayer>(spriteData, spriteData.Type.ToString());
             tp.OnResLoadOverCallBack(loadCallBack, tp);
             taList.Add(tp);
         }
@@ -496,7 +496,7 @@ public class SceneController : Singleton<SceneController>
             spriteData.SpritePos = pos;
 
 
-            TPlayer chaopiaoTp = SpriteFactory.CreateSprite<TPlayer>(spriteData, spriteData.Type.ToString()) as TPlayer;
+            TPlayer chaopiaoTp = SpriteFactory.CreateSprite<TPlayer>(spriteData, spriteData.Type.ToString());
             chaopiaoTp.OnResLoadOverCallBack(loadCallBack, chaopiaoTp);
             taList.Add(chaopiaoTp);
         }

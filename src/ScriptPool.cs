@@ -152,11 +152,11 @@ public class ScriptPool<T> where T : class,IScriptPool,new()
         }
         else
         {
-            List<IScriptPool> tmpDics = new List<IScriptPool>();
+            List<IScriptPool> tmpList = new List<IScriptPool>();
 
-            tmpDics.Add(t);
+            tmpList.Add(t);
 
-            PoolData.Instance.m_dPoolIdleCacheDic[type] = tmpDics;
+            PoolData.Instance.m_dPoolIdleCacheDic[type] = tmpList;
         }
     }
 

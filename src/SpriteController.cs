@@ -18,7 +18,7 @@ public class SpriteController : Singleton<SpriteController>
         if (PlayerGameInfo.Instance.Hero == null)
         {
             PlayerGameInfo.Instance.Data.AvatarPath = GameConfig.Instance.SpritePath;
-            THero hero = SpriteFactory.CreateSprite<THero>(PlayerGameInfo.Instance.Data, SpriteType.Hero.ToString()) as THero;
+            THero hero = SpriteFactory.CreateSprite<THero>(PlayerGameInfo.Instance.Data, SpriteType.Hero.ToString());
             hero.OnResLoadOverCallBack(OnAddModelTopInfo, hero);
         }
     }
